@@ -55,7 +55,9 @@ public static class ManagerUser {
 
             UserInfo.UnlockedGames = new List<string>();
             UserInfo.Scores = new List<Score>();
+            UserInfo.Items = new List<int>();
             UserInfo.progress = 0;
+            UserInfo.Money = Main.InitialMoney;
 
             //Cards
             UserInfo.cardsGolden = new List<int>();

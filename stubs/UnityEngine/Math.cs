@@ -1,0 +1,427 @@
+// Stand-in for the game engine: vectors, quaternions, colours, rects, bounds, Mathf and Random, only the members the project calls.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Vector2 : IEquatable<Vector2>
+    {
+        public float x, y;
+
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+        public static Vector2 zero => new Vector2(0, 0);
+        public static Vector2 one => new Vector2(1, 1);
+        public static Vector2 up => new Vector2(0, 1);
+        public static Vector2 down => new Vector2(0, -1);
+        public static Vector2 left => new Vector2(-1, 0);
+        public static Vector2 right => new Vector2(1, 0);
+
+        public float sqrMagnitude => x * x + y * y;
+        public float magnitude => (float)Math.Sqrt(x * x + y * y);
+        public Vector2 normalized { get { Vector2 v = this; v.Normalize(); return v; } }
+
+        public void Normalize()
+        {
+            float m = magnitude;
+            this = m > 1e-5f ? this / m : zero;
+        }
+
+        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
+        public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal) => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
+        public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+        public void Scale(Vector2 s) { x *= s.x; y *= s.y; }
+
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+        // Approximate, as the engine compares vectors.
+        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-5f * 1e-5f;
+        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+
+        public bool Equals(Vector2 o) => x.Equals(o.x) && y.Equals(o.y);
+        public override bool Equals(object o) => o is Vector2 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+    }
+
+    public struct Vector3 : IEquatable<Vector3>
+    {
+        public float x, y, z;
+
+        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
+
+        public static Vector3 zero => new Vector3(0, 0, 0);
+        public static Vector3 one => new Vector3(1, 1, 1);
+        public static Vector3 up => new Vector3(0, 1, 0);
+        public static Vector3 down => new Vector3(0, -1, 0);
+        public static Vector3 left => new Vector3(-1, 0, 0);
+        public static Vector3 right => new Vector3(1, 0, 0);
+        public static Vector3 forward => new Vector3(0, 0, 1);
+        public static Vector3 back => new Vector3(0, 0, -1);
+
+        public float sqrMagnitude => x * x + y * y + z * z;
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+        public Vector3 normalized { get { Vector3 v = this; v.Normalize(); return v; } }
+
+        public void Normalize()
+        {
+            float m = magnitude;
+            this = m > 1e-5f ? this / m : zero;
+        }
+
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
+        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
+
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+        // Approximate, as the engine compares vectors.
+        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-5f * 1e-5f;
+        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+
+        public bool Equals(Vector3 o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z);
+        public override bool Equals(object o) => o is Vector3 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+    }
+
+    public struct Vector2Int : IEquatable<Vector2Int>
+    {
+        public int x, y;
+
+        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+
+        public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
+        public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
+        public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
+        public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
+        public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
+
+        public bool Equals(Vector2Int o) => this == o;
+        public override bool Equals(object o) => o is Vector2Int v && this == v;
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() => $"({x}, {y})";
+    }
+
+    public struct Vector3Int : IEquatable<Vector3Int>
+    {
+        public int x, y, z;
+
+        public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
+
+        public static Vector3Int zero => new Vector3Int(0, 0, 0);
+        public static Vector3Int one => new Vector3Int(1, 1, 1);
+        public static Vector3Int up => new Vector3Int(0, 1, 0);
+        public static Vector3Int down => new Vector3Int(0, -1, 0);
+        public static Vector3Int left => new Vector3Int(-1, 0, 0);
+        public static Vector3Int right => new Vector3Int(1, 0, 0);
+
+        public static Vector3Int operator +(Vector3Int a, Vector3Int b) => new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3Int operator -(Vector3Int a, Vector3Int b) => new Vector3Int(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3Int operator *(Vector3Int a, int d) => new Vector3Int(a.x * d, a.y * d, a.z * d);
+        public static Vector3Int operator *(int d, Vector3Int a) => new Vector3Int(a.x * d, a.y * d, a.z * d);
+        // Maze/Controller.cs scales a Vector3Int by a float time step.
+        public static Vector3 operator *(float d, Vector3Int a) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
+        public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
+        public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
+
+        public bool Equals(Vector3Int o) => this == o;
+        public override bool Equals(object o) => o is Vector3Int v && this == v;
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => $"({x}, {y}, {z})";
+    }
+
+    public struct Quaternion : IEquatable<Quaternion>
+    {
+        public float x, y, z, w;
+
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+
+        // Degrees; the engine turns around Z, then X, then Y.
+        public static Quaternion Euler(float x, float y, float z)
+        {
+            double hx = x * Mathf.Deg2Rad / 2, hy = y * Mathf.Deg2Rad / 2, hz = z * Mathf.Deg2Rad / 2;
+            Quaternion qx = new Quaternion((float)Math.Sin(hx), 0, 0, (float)Math.Cos(hx));
+            Quaternion qy = new Quaternion(0, (float)Math.Sin(hy), 0, (float)Math.Cos(hy));
+            Quaternion qz = new Quaternion(0, 0, (float)Math.Sin(hz), (float)Math.Cos(hz));
+            return qy * qx * qz;
+        }
+
+        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+
+        // Reads the Z-X-Y angles back from the rotation matrix, each in [0, 360).
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double m12 = 2 * (y * z - w * x), m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
+                double m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
+                double m20 = 2 * (x * z - w * y), m00 = 1 - 2 * (y * y + z * z);
+                // cos(x) from two entries keeps x exact near +-90 degrees, where asin would not.
+                double cx = Math.Sqrt(m02 * m02 + m22 * m22), ax = Math.Atan2(-m12, cx), ay, az;
+                if (cx > 1e-4)
+                {
+                    ay = Math.Atan2(m02, m22);
+                    az = Math.Atan2(m10, m11);
+                }
+                else
+                {
+                    // Gimbal lock: Y and Z turn about the same axis, so all of it goes to Y.
+                    ay = Math.Atan2(-m20, m00);
+                    az = 0;
+                }
+                return new Vector3(Wrap(ax), Wrap(ay), Wrap(az));
+            }
+        }
+
+        static float Wrap(double radians)
+        {
+            float d = (float)(radians * 180.0 / Math.PI) % 360f;
+            if (d <= 0) d += 360f;
+            return d >= 360f ? 0f : d;
+        }
+
+        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+
+        public static Quaternion Inverse(Quaternion q)
+        {
+            float n = Dot(q, q);
+            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+        }
+
+        public void Normalize()
+        {
+            float m = (float)Math.Sqrt(Dot(this, this));
+            this = m < Mathf.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m);
+        }
+
+        public static Quaternion Normalize(Quaternion q) { q.Normalize(); return q; }
+
+        // Clamped and normalized, along the shorter way round.
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float s = Dot(a, b) < 0 ? -1f : 1f;
+            Quaternion r = new Quaternion(a.x + (s * b.x - a.x) * t, a.y + (s * b.y - a.y) * t,
+                a.z + (s * b.z - a.z) * t, a.w + (s * b.w - a.w) * t);
+            r.Normalize();
+            return r;
+        }
+
+        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        {
+            Vector3 f = from.normalized, t = to.normalized;
+            float d = Vector3.Dot(f, t);
+            if (d >= 1f - 1e-6f)
+                return identity;
+            if (d <= -1f + 1e-6f)
+            {
+                // Opposite directions: half a turn about any axis normal to them.
+                Vector3 axis = Vector3.Cross(Vector3.right, f);
+                if (axis.sqrMagnitude < 1e-6f)
+                    axis = Vector3.Cross(Vector3.up, f);
+                axis.Normalize();
+                return new Quaternion(axis.x, axis.y, axis.z, 0);
+            }
+            Vector3 c = Vector3.Cross(f, t);
+            float s = (float)Math.Sqrt((1 + d) * 2);
+            return Normalize(new Quaternion(c.x / s, c.y / s, c.z / s, s / 2));
+        }
+
+        public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(
+            l.w * r.x + l.x * r.w + l.y * r.z - l.z * r.y,
+            l.w * r.y + l.y * r.w + l.z * r.x - l.x * r.z,
+            l.w * r.z + l.z * r.w + l.x * r.y - l.y * r.x,
+            l.w * r.w - l.x * r.x - l.y * r.y - l.z * r.z);
+
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            float xx = q.x * q.x, yy = q.y * q.y, zz = q.z * q.z;
+            float xy = q.x * q.y, xz = q.x * q.z, yz = q.y * q.z;
+            float wx = q.w * q.x, wy = q.w * q.y, wz = q.w * q.z;
+            return new Vector3(
+                (1 - 2 * (yy + zz)) * v.x + 2 * (xy - wz) * v.y + 2 * (xz + wy) * v.z,
+                2 * (xy + wz) * v.x + (1 - 2 * (xx + zz)) * v.y + 2 * (yz - wx) * v.z,
+                2 * (xz - wy) * v.x + 2 * (yz + wx) * v.y + (1 - 2 * (xx + yy)) * v.z);
+        }
+
+        // The same rotation within float error, as the engine compares them.
+        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
+        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
+
+        public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
+        public override bool Equals(object o) => o is Quaternion q && Equals(q);
+        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
+    }
+
+    public struct Color : IEquatable<Color>
+    {
+        public float r, g, b, a;
+
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
+        public static Color red => new Color(1, 0, 0);
+        public static Color green => new Color(0, 1, 0);
+        public static Color blue => new Color(0, 0, 1);
+        public static Color white => new Color(1, 1, 1);
+        public static Color black => new Color(0, 0, 0);
+        public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
+        public static Color cyan => new Color(0, 1, 1);
+        public static Color magenta => new Color(1, 0, 1);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
+        public static Color grey => gray;
+        public static Color clear => new Color(0, 0, 0, 0);
+
+        public static Color Lerp(Color a, Color b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+        }
+
+        public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
+        public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
+        public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
+        public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
+        public static Color operator *(float d, Color x) => x * d;
+        public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
+        public static bool operator ==(Color x, Color y) => x.Equals(y);
+        public static bool operator !=(Color x, Color y) => !x.Equals(y);
+
+        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        static byte ToByte(float f) => (byte)Mathf.Round(Mathf.Clamp01(f) * 255f);
+
+        public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
+        public override bool Equals(object o) => o is Color c && Equals(c);
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+    }
+
+    public struct Color32
+    {
+        public byte r, g, b, a;
+
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+
+        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
+    }
+
+    public struct Rect
+    {
+        public float x, y, width, height;
+
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+
+        public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
+        public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
+        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
+        public Vector2 min => new Vector2(xMin, yMin);
+        public Vector2 max => new Vector2(xMax, yMax);
+        public float xMin => x;
+        public float yMin => y;
+        public float xMax => x + width;
+        public float yMax => y + height;
+
+        // Min edges inside, max edges outside, as in the engine.
+        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
+        public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+    }
+
+    public struct Bounds
+    {
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+
+        public Vector3 center { get; set; }
+        public Vector3 extents { get; set; }
+        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
+
+        public bool Contains(Vector3 p)
+        {
+            Vector3 lo = min, hi = max;
+            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
+        }
+
+        public override string ToString() => $"Center: {center}, Extents: {extents}";
+    }
+
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Epsilon = float.Epsilon;
+        public const float Infinity = float.PositiveInfinity;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
+
+        public static float Abs(float f) => Math.Abs(f);
+        public static int Abs(int i) => Math.Abs(i);
+        public static float Min(float a, float b) => a < b ? a : b;
+        public static int Min(int a, int b) => a < b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static int Max(int a, int b) => a > b ? a : b;
+        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+        public static float Clamp01(float v) => Clamp(v, 0f, 1f);
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
+        public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
+        public static float Floor(float f) => (float)Math.Floor(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static float Ceil(float f) => (float)Math.Ceiling(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+        // Halves go to the even neighbour, as in the engine.
+        public static float Round(float f) => (float)Math.Round(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+    }
+
+    public static class Random
+    {
+        static System.Random rng = new System.Random();
+
+        // The host side seeds it so that runs repeat.
+        public static void InitState(int seed) { rng = new System.Random(seed); }
+
+        // From 0 to 1, both included.
+        public static float value => (float)(rng.Next() / (double)(int.MaxValue - 1));
+
+        // max is excluded; an empty range gives min.
+        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+
+        // Both ends included.
+        public static float Range(float min, float max) => min + (max - min) * value;
+    }
+}
