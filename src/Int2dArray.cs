@@ -152,7 +152,7 @@ public class Int2dArray
 
         int start_index = row * x + col;
 
-        int size = (length - start_index) / ind_offset;
+        int size = (length - 1 - start_index) / ind_offset;
 
         if (ind_offset < 0)
             size = start_index / ind_offset;
@@ -312,7 +312,7 @@ public class Int2dArray
 
         int start_index = row * x + col;
 
-        int size = (length - start_index) / ind_offset;
+        int size = (length - 1 - start_index) / ind_offset;
 
         if (ind_offset < 0)
             size = start_index / ind_offset;

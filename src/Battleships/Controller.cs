@@ -372,7 +372,7 @@ namespace Battleships
                                     Ship ship = go.GetComponent<Ship>();
                                     RectTransform rect = go.transform as RectTransform;
 
-                                    ship.Set(rect, x, y, model.size);
+                                    ship.Set(rect, y, x, model.size);
 
                                     ship.Set(model.sprite);
 

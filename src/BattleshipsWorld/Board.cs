@@ -39,7 +39,7 @@ namespace BattleshipsWorld
             var bottomLeftCorner = playarea.bounds.min;
             // This moves the start to the centre of the top-left cell. Rows then grow downward
             // because y is subtracted per row below.
-            bottomLeftCorner.y += playareaSize.y - 0.5f * cellSize.x;
+            bottomLeftCorner.y += playareaSize.y - 0.5f * cellSize.y;
             bottomLeftCorner.x += 0.5f * cellSize.x;
             // Cells are indexed [row, column], so every lookup is cells[y, x], even where a method
             // takes x first.
