@@ -42,12 +42,6 @@ namespace UnityEngine
         {
             paused = false;
         }
-
-        public void Stop()
-        {
-            playing = false;
-            paused = false;
-        }
     }
 }
 

@@ -1,5 +1,4 @@
 // Stand-in for the game engine: Component, Behaviour, MonoBehaviour and the coroutine types.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -26,12 +25,6 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return owner.CompareTag(tag);
@@ -40,11 +33,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return owner.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return owner.GetComponent(type);
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

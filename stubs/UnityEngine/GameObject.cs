@@ -37,11 +37,6 @@ namespace UnityEngine
             get { return (Transform)components[0]; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public Scene scene
         {
             get { return Engine.SceneOf(transform.root.gameObject.sceneHandle); }

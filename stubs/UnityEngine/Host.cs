@@ -11,6 +11,8 @@ namespace UnityEngine
 {
     public static class Host
     {
+        static string resetFolder;
+
         /// <summary>
         /// Forgets every object, scene, resource, setting and input; time starts again at 0.
         /// </summary>
@@ -22,7 +24,9 @@ namespace UnityEngine
             Screen.screenWidth = 1920;
             Screen.screenHeight = 1080;
             Screen.sleepTimeout = 0;
-            Application.persistentPath = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N"));
+            // Each run gets a folder of its own; the one the last reset made goes.
+            if (resetFolder != null && Directory.Exists(resetFolder)) Directory.Delete(resetFolder, true);
+            resetFolder = Application.persistentPath = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Application.persistentPath);
             Application.dataFolder = Path.Combine(Application.persistentPath, "Data");
             Application.language = SystemLanguage.English;
@@ -97,12 +101,6 @@ namespace UnityEngine
             Resources.assets.Add(new KeyValuePair<string, Object>(path, asset));
         }
 
-        public static void SetScreen(int width, int height)
-        {
-            Screen.screenWidth = width;
-            Screen.screenHeight = height;
-        }
-
         public static string PersistentDataPath
         {
             get { return Application.persistentPath; }
@@ -133,7 +131,6 @@ namespace UnityEngine
 
         public static void MouseUp(int button = 0)
         {
-            if (Input.mouseHeld[button]) Input.mouseUp[button] = true;
             Input.mouseHeld[button] = false;
         }
 
@@ -144,7 +141,7 @@ namespace UnityEngine
 
         public static void KeyUp(KeyCode key)
         {
-            if (Input.held.Remove(key)) Input.up.Add(key);
+            Input.held.Remove(key);
         }
 
         public static void Touches(params Touch[] touches)

@@ -1,6 +1,5 @@
 // Stand-in for the game engine: the base of every engine object. A destroyed object compares
 // equal to null and converts to false, as the engine's objects do.
-using System;
 
 namespace UnityEngine
 {
@@ -15,11 +14,6 @@ namespace UnityEngine
         {
             get { return objectName; }
             set { objectName = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return id;
         }
 
         static bool IsNull(Object o)
@@ -79,11 +73,6 @@ namespace UnityEngine
             Engine.Destroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -98,11 +87,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Engine.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Engine.Instantiate(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object

@@ -61,15 +61,5 @@ namespace UnityEngine
             gameObject = other;
             this.contacts = contacts;
         }
-
-        public Collider2D collider
-        {
-            get { return gameObject.GetComponent<Collider2D>(); }
-        }
-
-        public Transform transform
-        {
-            get { return gameObject.transform; }
-        }
     }
 }

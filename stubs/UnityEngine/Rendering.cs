@@ -50,11 +50,6 @@ namespace UnityEngine
             pixels[y * width + x] = color;
         }
 
-        public void SetPixels(Color[] colors)
-        {
-            SetPixels(0, 0, width, height, colors);
-        }
-
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
             for (var j = 0; j < blockHeight; j++)
@@ -146,7 +141,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text;
-        public Color color = Color.white;
     }
 
     public class CanvasRenderer : Component
@@ -209,11 +203,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out var value) && value;
         }
     }
 }

@@ -20,8 +20,8 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        internal static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+        internal static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3];
         internal static Vector3 pointer;
         internal static Touch[] currentTouches = new Touch[0];
 
@@ -35,24 +35,9 @@ namespace UnityEngine
             get { return (Touch[])currentTouches.Clone(); }
         }
 
-        public static int touchCount
-        {
-            get { return currentTouches.Length; }
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return held.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return down.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return up.Contains(key);
         }
 
         public static bool GetMouseButton(int button)
@@ -65,17 +50,10 @@ namespace UnityEngine
             return mouseDown[button];
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return mouseUp[button];
-        }
-
         internal static void EndFrame()
         {
             down.Clear();
-            up.Clear();
             Array.Clear(mouseDown, 0, 3);
-            Array.Clear(mouseUp, 0, 3);
         }
 
         internal static void Reset()
@@ -236,7 +214,6 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         public static Camera main

@@ -29,37 +29,12 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public bool isLoaded
-        {
-            get { return handle == Engine.DontDestroyHandle || Engine.scenes.ContainsKey(handle); }
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             var roots = new List<GameObject>();
             foreach (var go in Engine.objects)
                 if (go.transform.parent == null && go.sceneHandle == handle) roots.Add(go);
             return roots.ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.handle == b.handle;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a.handle != b.handle;
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Scene s && s.handle == handle;
-        }
-
-        public override int GetHashCode()
-        {
-            return handle;
         }
     }
 

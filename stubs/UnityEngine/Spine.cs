@@ -9,8 +9,6 @@ namespace Spine
     {
         public int TrackIndex;
         public string Animation;
-        public bool Loop;
-        public float Delay;
     }
 
     public class AnimationState
@@ -25,7 +23,7 @@ namespace Spine
 
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            var entry = new TrackEntry { TrackIndex = trackIndex, Animation = animationName, Loop = loop, Delay = delay };
+            var entry = new TrackEntry { TrackIndex = trackIndex, Animation = animationName };
             Queue.Add(entry);
             return entry;
         }

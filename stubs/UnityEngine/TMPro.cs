@@ -1,5 +1,4 @@
 // Stand-in for the text mesh package: text components hold their text and colour.
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro

@@ -2,7 +2,6 @@
 // their click event; there is no layout pass and no drawing. Pointer events come from the host
 // side calling the handler interfaces, as the event system would.
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
@@ -86,7 +85,6 @@ namespace UnityEngine.EventSystems
 
     public interface IBeginDragHandler : IEventSystemHandler
     {
-        void OnBeginDrag(PointerEventData eventData);
     }
 
     public interface IDragHandler : IEventSystemHandler
@@ -96,7 +94,6 @@ namespace UnityEngine.EventSystems
 
     public interface IEndDragHandler : IEventSystemHandler
     {
-        void OnEndDrag(PointerEventData eventData);
     }
 }
 
@@ -106,11 +103,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
     }
 
     public class Image : Graphic
