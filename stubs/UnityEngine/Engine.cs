@@ -297,7 +297,7 @@ namespace UnityEngine
         #endregion
 
         #region Instantiate
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Instantiate(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var source = original as GameObject ?? (original as Component)?.gameObject;
@@ -335,7 +335,7 @@ namespace UnityEngine
                 t.position = position;
                 t.rotation = rotation;
             }
-            else if (parent == null || worldPositionStays)
+            else if (parent == null)
             {
                 t.position = source.transform.position;
                 t.rotation = source.transform.rotation;

@@ -81,22 +81,22 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Engine.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity);
+            return (T)Engine.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Engine.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
+            return (T)Engine.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Engine.Instantiate(original, null, false, true, position, rotation);
+            return (T)Engine.Instantiate(original, null, true, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Engine.Instantiate(original, parent, false, true, position, rotation);
+            return (T)Engine.Instantiate(original, parent, true, position, rotation);
         }
     }
 }
