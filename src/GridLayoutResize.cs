@@ -38,14 +38,14 @@ public class GridLayoutResize : MonoBehaviour {
             int num = transform.childCount;
             if (vertical)
             {
-                // Height = (cell + spacing) × children / cols. For example, 100 + 10 with 7
-                // children in 2 cols gives 385. cols must be non-zero.
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (layout.cellSize.y + layout.spacing.y) * num / cols);
+                // Height = (cell + spacing) × rows, a part-filled last row counted. For example,
+                // 100 + 10 with 7 children in 2 cols gives 4 rows, 440. cols must be non-zero.
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (layout.cellSize.y + layout.spacing.y) * ((num + cols - 1) / cols));
             }
             if (horizontal)
             {
-                // Width uses rows the same way, so rows must be non-zero.
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (layout.cellSize.x + layout.spacing.x) * num / rows);
+                // Width counts columns the same way, so rows must be non-zero.
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (layout.cellSize.x + layout.spacing.x) * ((num + rows - 1) / rows));
             }
         }
 
@@ -62,11 +62,11 @@ public class GridLayoutResize : MonoBehaviour {
             int num = transform.childCount;
             if (vertical)
             {
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (layout.cellSize.y + layout.spacing.y) * num / cols);
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (layout.cellSize.y + layout.spacing.y) * ((num + cols - 1) / cols));
             }
             if (horizontal)
             {
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (layout.cellSize.x + layout.spacing.x) * num / rows);
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (layout.cellSize.x + layout.spacing.x) * ((num + rows - 1) / rows));
             }
         }
         finished = true;

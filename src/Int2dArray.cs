@@ -152,12 +152,8 @@ public class Int2dArray
 
         int start_index = row * x + col;
 
-        int size = (length - 1 - start_index) / ind_offset;
-
-        if (ind_offset < 0)
-            size = start_index / ind_offset;
-
-        size = Mathf.Abs(size) + 1;
+        // A diagonal stops at whichever edge comes first.
+        int size = Mathf.Min(vertical == Direction.Down ? y - 1 - row : row, horizontal == Direction.Right ? x - 1 - col : col) + 1;
 
         int[] newSegment = new int[size];
 
@@ -234,7 +230,7 @@ public class Int2dArray
     }
 
     /// <summary>
-    /// Keeps writing until the flat index leaves 0..length-1.
+    /// Writes as many cells as GetDiagonal reads, up to the first edge.
     /// </summary>
     public void SetDiagonal(int row, int col, int value, Direction vertical = Direction.Down, Direction horizontal = Direction.Right)
     {
@@ -242,12 +238,9 @@ public class Int2dArray
         ind_offset += horizontal == Direction.Right? 1: -1;
 
         int start = row * x + col;
-        int i = start;
-        while (0 <= i && i < length)
-        {
-            m[i] = value;
-            i += ind_offset;
-        } 
+        int size = Mathf.Min(vertical == Direction.Down ? y - 1 - row : row, horizontal == Direction.Right ? x - 1 - col : col) + 1;
+        for (int i = 0; i < size; i++)
+            m[start + i * ind_offset] = value;
     }
 
     public void SetRect(int col, int row, int width, int height, int value)
@@ -312,12 +305,8 @@ public class Int2dArray
 
         int start_index = row * x + col;
 
-        int size = (length - 1 - start_index) / ind_offset;
-
-        if (ind_offset < 0)
-            size = start_index / ind_offset;
-
-        size = Mathf.Abs(size) + 1;
+        // A diagonal stops at whichever edge comes first.
+        int size = Mathf.Min(vertical == Direction.Down ? y - 1 - row : row, horizontal == Direction.Right ? x - 1 - col : col) + 1;
 
         for (int i = 0; i < size; i++)
         {

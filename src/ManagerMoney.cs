@@ -13,9 +13,6 @@ public static class ManagerMoney
         if (amount == 0)
             return;
 
-        if (Money == MaximumMoney)
-            return;
-
         // Floors at 0. For example, 5 − 8 gives 0.
         Money = Mathf.Max(Money - amount, 0);
         updateData();

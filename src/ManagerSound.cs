@@ -38,7 +38,7 @@ public static class ManagerSound
         ManagerSound.sourcePrefab = sourcePrefab;
         globalVolume = global;
         // Indexed by SoundType.
-        volumes = new[] { effects, narrations, background };
+        volumes = new[] { background, narrations, effects };
         sources = new[] { new List<ManagerSoundSource>(), new List<ManagerSoundSource>(), new List<ManagerSoundSource>() };
         muted = false;
 

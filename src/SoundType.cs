@@ -1,9 +1,9 @@
 /// <summary>
-/// The sound manager's channels, in the order of AnimationSoundEvent.Type.
+/// The sound manager's channels, in the order ManagerSound.Init takes their volumes.
 /// </summary>
 public enum SoundType
 {
-    Effect,
+    Background,
     Narration,
-    Background
+    Effect
 }

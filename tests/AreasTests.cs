@@ -74,6 +74,8 @@ public class AreasTests : GameTest
         var first = c.currentDraw;
         var areas = first.GetComponentsInChildren<Area>();
         Assert.All(areas, a => Assert.Equal(c.textButtons[a.colorId].text, a.text.text));
+        // No letter stands twice, so no two colours can share one.
+        Assert.Equal(c.alphabet.Length, c.alphabet.Distinct().Count());
 
         PaintAll(c);
         Assert.All(areas, a => Assert.True(a.painted && a.text.text == "" && !a.button.activeSelf));

@@ -124,6 +124,11 @@ public class BattleshipsTests : GameTest
         Shoot(c, misses[2]);
         Assert.True(c.gameFinished);
         Assert.False(c.victory);
+
+        // The finish screen's restart starts the scene over, with no tries used and no cell hit.
+        c.Restart();
+        Host.Step();
+        Assert.True(c == null);
     }
 
     [Fact]
@@ -164,7 +169,7 @@ public class BattleshipsTests : GameTest
     [Fact]
     public void EnemyShipsLieOnTheCellsTheyMark()
     {
-        var c = Scene(4, 3, 3, 3, 3, 2, 2);
+        var c = Scene(9, 3, 3, 3, 3, 2, 2);
         Host.Run(2.7f);
         var ships = c.enemyShipsParentTransform.GetComponentsInChildren<Ship>();
         Assert.Equal(6, ships.Length);
@@ -173,5 +178,7 @@ public class BattleshipsTests : GameTest
             for (int i = 0; i < s.size; i++)
                 Assert.Same(s, At(c.enemyGridRectTransform, s.horizontal ? s.x + i : s.x, s.horizontal ? s.y : s.y + i).ship);
         Assert.Contains(ships, s => !s.horizontal && s.rect.localRotation == Quaternion.Euler(0, 0, -90));
+        // A ship may start at the last place where it fits, so it can end on the corner cell.
+        Assert.True(At(c.enemyGridRectTransform, 4, 4).hasShip);
     }
 }

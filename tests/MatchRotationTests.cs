@@ -29,7 +29,7 @@ public class MatchRotationTests : GameTest
             game.model.transform.position = new Vector3(0, 1);
             game.model.transform.localScale = new Vector3(3, 2, 1);
             game.textures = textures;
-            game.levels = 1;
+            game.levels = 2;
             game.cols = 3;
             game.rows = 2;
             game.levelCompletedTime = 0.5f;
@@ -92,10 +92,11 @@ public class MatchRotationTests : GameTest
         Host.Run(0.5f);
         Assert.Equal(6, Tiles.Length);
         Assert.All(tiles, t => Assert.True(t == null));
-        Assert.Equal(1, game.bar.fill.fillAmount);
+        Assert.Equal(0.5f, game.bar.fill.fillAmount);
 
         Solve();
         Host.Run(0.5f);
+        Assert.Equal(1, game.bar.fill.fillAmount);
         Assert.True(game.gameFinished && game.victory);
     }
 

@@ -133,6 +133,11 @@ public class MazeTests : GameTest
         Host.Run(1);
         Assert.Equal(1, ManagerUser.UserInfo.maze_completed_levels);
         Assert.True(game.gameFinished && game.victory);
+
+        game.Restart();
+        Host.Step();
+        Assert.True(game.selectLevelParent.activeSelf);
+        Assert.Equal("Enter", game.selectLevelAnimator.state);
     }
 
     [Fact]

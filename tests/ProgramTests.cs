@@ -322,7 +322,7 @@ public class ProgramTests : GameTest
 
         Host.Step();
         Assert.True(grid.finished);
-        Assert.Equal(new Vector2(770, 385), grid.rt.rect.size);
+        Assert.Equal(new Vector2(770, 440), grid.rt.rect.size);
     }
 
     [Fact]

@@ -81,7 +81,7 @@ public class RulesTests : GameTest
         ManagerMoney.Add(10);
         Assert.Equal(99, ManagerUser.DataLoad().Money);
         ManagerMoney.substract(5);
-        Assert.Equal(99, ManagerMoney.Money);
+        Assert.Equal(94, ManagerUser.DataLoad().Money);
         ManagerMoney.Money = 5;
         ManagerMoney.substract(8);
         Assert.Equal(0, ManagerUser.UserInfo.Money);
@@ -114,13 +114,15 @@ public class RulesTests : GameTest
         Assert.Equal(9, a.GetRect2d(1, 1, 2, 2)[1, 0]);
         Assert.Equal(new[] { 2, 7 }, a.GetDiagonal(0, 2, 0));
         Assert.Equal(new[] { 11, 6, 1 }, a.GetDiagonal(2, 3, 0, Int2dArray.Direction.Up, Int2dArray.Direction.Left));
+        Assert.Equal(new[] { 1, 4 }, a.GetDiagonal(0, 1, 0, Int2dArray.Direction.Down, Int2dArray.Direction.Left));
 
         var b = new Int2dArray(3, 3);
         b.SetRow(0, 1);
         b.SetCol(2, 2);
         b.SetRect(0, 1, 2, 2, 3);
         b.SetDiagonal(0, 0, 4);
-        Assert.Equal("4 1 2 " + Environment.NewLine + "3 4 2 " + Environment.NewLine + "3 3 4 " + Environment.NewLine, b.Stringify());
+        b.SetDiagonal(0, 1, 5, Int2dArray.Direction.Down, Int2dArray.Direction.Left);
+        Assert.Equal("4 5 2 " + Environment.NewLine + "5 4 2 " + Environment.NewLine + "3 3 4 " + Environment.NewLine, b.Stringify());
     }
 
     [Fact]

@@ -32,7 +32,7 @@ public class SumsTests : GameTest
         return list.ToArray();
     }
 
-    void Play()
+    void Play(int whale = 13)
     {
         Boot();
         Host.LoadScene("Sums", () =>
@@ -45,7 +45,7 @@ public class SumsTests : GameTest
             game.hand = Hand();
             game.grayMat = new Material();
             game.defMat = new Material();
-            game.whaleRope = Chain("Whale", new Vector3(-4, 2), 13);
+            game.whaleRope = Chain("Whale", new Vector3(-4, 2), whale);
             game.answerRopes = new[] { Chain("A", new Vector3(-4, -2), 2), Chain("B", Vector3.zero, 2) };
             game.answerDrags = game.answerRopes.Select(r => r.gameObject.AddComponent<Dragable>()).ToArray();
             game.answerTexts = game.answerRopes.Select(r => new GameObject("Value").AddComponent<TextMesh>()).ToArray();
@@ -104,6 +104,20 @@ public class SumsTests : GameTest
             Assert.All(game.answerDrags, d => Assert.Equal(round == 0, d.gameObject.activeSelf && d.transform.position == d.fixedPosition));
         }
         Assert.True(game.victory);
+    }
+
+    [Fact]
+    public void AnEqualRopeDroppedOnTheLastSumHidesItsOwnLabel()
+    {
+        // Two sums of 5.
+        Random.InitState(0);
+        Play(10);
+        int first = game.answerDrags.ToList().FindIndex(d => d.index == 0), last = 1 - first;
+        Assert.Equal(game.answerDrags[first].value, game.answerDrags[last].value);
+
+        Drag(game.answerDrags[first], game.whaleTexts[last].transform.position);
+        Assert.False(game.answerDrags[first].gameObject.activeSelf || game.answerTexts[first].gameObject.activeSelf);
+        Assert.True(game.answerDrags[last].gameObject.activeSelf && game.answerTexts[last].gameObject.activeSelf);
     }
 
     [Fact]

@@ -85,6 +85,8 @@ public class TamagochiTests : GameTest
     public void TheFiveStepsRunInTurnWhileTheToolIsHeldOverTheTargetThenTheLevelEnds()
     {
         Play();
+        // The tool's loop plays on the effect channel, which the level start leaves alone.
+        Assert.Contains("otoscopeSound", ProgramTests.Playing(SoundType.Effect));
         for (int i = 0; i < 5; i++)
         {
             Assert.Equal(Enumerable.Range(0, 5).Select(k => k == i), targets.Select(t => t.gameObject.activeSelf));

@@ -41,7 +41,7 @@ namespace Areas
         public bool currentDrawNumbers;
 
         [Header("Areas setup")] public bool useAlphabet = true;
-        public string alphabet = "QWERTYUIOPASDFGHJKLKZXCVBNM";
+        public string alphabet = "QWERTYUIOPASDFGHJKLZXCVBNM";
         public float durationAnimation = 1f;
         public string outAnimation = "out";
         public string inAnimation = "in";

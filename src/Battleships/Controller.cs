@@ -293,6 +293,12 @@ namespace Battleships
 
             EnemyPlacementStart();
         }
+
+        protected override void Restart2()
+        {
+            // Tries used and cells hit stay on the board, so the scene starts over.
+            ManagerScenes.ReloadScene();
+        }
         #endregion
 
         
@@ -324,8 +330,8 @@ namespace Battleships
 
                         int y = Random.Range(0, size);
                         // Random.Range's upper bound is exclusive. With size 5 and a ship of 3, x
-                        // is 0 or 1.
-                        int x = Random.Range(0, size - model.size);
+                        // is 0, 1 or 2.
+                        int x = Random.Range(0, size - model.size + 1);
 
                         if (!casillasUsadas[y, x])
                         {

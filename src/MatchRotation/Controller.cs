@@ -307,9 +307,10 @@ namespace MatchRotation {
                 yield return new WaitForSeconds(levelCompletedTime);
                 
                 print("currentLevel:"+ currentLevel);
-                // currentLevel is raised only after a new puzzle is built. With levels = 10 and a
-                // start at 0, the game ends on the eleventh solved puzzle, and the bar is full
-                // after the tenth.
+                // currentLevel counts the solved puzzles. With levels = 10 the tenth fills the bar
+                // and ends the game.
+                currentLevel ++;
+                bar.SetAmount((float)currentLevel / (float)levels);
                 if (currentLevel >= levels)
                 {
                     print("END");
@@ -320,8 +321,6 @@ namespace MatchRotation {
                     // buildPieces resets wrong through rotatePieces, so taps work again on the new
                     // image.
                     buildPieces();
-                    currentLevel ++;
-                    bar.SetAmount((float)currentLevel / (float)levels);
                 }
             }
         }

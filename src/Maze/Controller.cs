@@ -120,6 +120,7 @@ namespace Maze
                         button.image.enabled = true;
                     }
                 }
+                EnterLevelSelection();
             }
         }
 

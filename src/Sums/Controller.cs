@@ -215,7 +215,7 @@ namespace Sums
                     dragable.Stop();
 
                     dragable.gameObject.SetActive(false);
-                    answerTexts[order[last]].gameObject.SetActive(false);
+                    answerTexts[order[dragable.index]].gameObject.SetActive(false);
                     whaleRope.Display(startsIndex[last], startsIndex[last] + dragable.value);
                     CheckEnd();
                     return;
