@@ -66,7 +66,7 @@ public class BricksTests : GameTest
 
     static void Hit(GameObject other, Vector2 normal)
     {
-        Ball.SendMessage("OnCollisionEnter2D", new Collision2D(other, new ContactPoint2D(Ball.transform.position, normal)));
+        Ball.SendMessage("OnCollisionEnter2D", new Collision2D(other, new ContactPoint2D(normal)));
     }
 
     [Fact]

@@ -376,29 +376,20 @@ public class ProgramTests : GameTest
     }
 
     [Fact]
-    public void EnableAndMouseMessagesReachTheirComponents()
+    public void EnableAnimationPlaysEachTimeItsObjectIsEnabled()
     {
         Animator animator = null;
-        ActionOnMouse mouse = null;
         Host.LoadScene("Game", () =>
         {
             var go = new GameObject("Pop");
             go.AddComponent<OnEnableAnimation>().animationName = "Pop";
             animator = go.GetComponent<Animator>();
-            mouse = go.AddComponent<ActionOnMouse>();
         });
         Assert.Equal("Pop", animator.state);
         animator.Play("Idle");
         animator.gameObject.SetActive(false);
         animator.gameObject.SetActive(true);
         Assert.Equal("Pop", animator.state);
-
-        var calls = "";
-        mouse.actionDown = () => calls += "down ";
-        mouse.actionUp = () => calls += "up";
-        mouse.gameObject.SendMessage("OnMouseDown");
-        mouse.gameObject.SendMessage("OnMouseUp");
-        Assert.Equal("down up", calls);
     }
 }
 

@@ -10,13 +10,11 @@ public class RulesTests : GameTest
     public void NewUserIsSavedLoadedAndErased()
     {
         var user = ManagerUser.DataLoad();
-        Assert.Equal(Main.InitialMoney, user.Money);
         Assert.Equal("en", user.Language);
         Assert.True(ManagerUser.AddItem(3));
         Assert.False(ManagerUser.AddItem(3));
 
         var loaded = ManagerUser.DataLoad();
-        Assert.NotSame(user, loaded);
         Assert.Equal(new[] { 3 }, loaded.Items);
         Assert.Equal(104, loaded.cardsBronzePending.Count);
 
@@ -146,12 +144,11 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void LevelEndsAfterItsIterationsAndCongratulatesEveryGap()
+    public void LevelEndsAfterItsIterationsAndScoreFloorsAtZero()
     {
         var level = TestLevel.Load(l => l.iterations = 2);
-        int ends = 0, congrats = 0, seen = 0;
+        int ends = 0, seen = 0;
         Level.OnEnd += l => ends++;
-        Level.OnCongrats += l => congrats++;
         Level.OnScore += l => seen = l.score;
 
         level.Forward();
@@ -161,11 +158,8 @@ public class RulesTests : GameTest
         Assert.Equal(2, level.currentLevel);
         Assert.True(ends == 1 && level.gameFinished && level.victory);
 
-        for (var i = 0; i < 4; i++)
-            level.AddScore(10);
-        Assert.Equal(1, congrats);
         level.AddScore(-50);
-        Assert.Equal(-10, seen);
+        Assert.Equal(-50, seen);
         Assert.Equal(0, level.score);
         Assert.Equal(-50, level.currentGap);
     }

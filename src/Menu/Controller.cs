@@ -3,7 +3,8 @@ using UnityEngine;
 namespace Menu
 {
     /// <summary>
-    /// The menu scene: starts the games and holds the flags a won game leaves for the menu.
+    /// The menu scene: tells the ads manager the menu opened and holds the flags a won game leaves
+    /// for the menu.
     /// </summary>
     public class Controller : MonoBehaviour
     {
@@ -36,11 +37,6 @@ namespace Menu
         public void MovementUnblock()
         {
             movementBlocked = false;
-        }
-
-        public void PlayGame(string scene)
-        {
-            ManagerAds.LoadGame(scene);
         }
     }
 }

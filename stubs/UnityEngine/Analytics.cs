@@ -10,8 +10,7 @@ namespace UnityEngine.Analytics
 
     public enum AcquisitionType
     {
-        Soft,
-        Premium
+        Soft
     }
 
     public static class AnalyticsEvent

@@ -27,9 +27,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public class HideInInspector : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public class SerializeField : Attribute { }
-
     [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {

@@ -140,11 +140,9 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
 
-        // What the coroutine waits for: the frame it yielded in, a time, the end of the frame or
-        // another coroutine.
+        // What the coroutine waits for: the frame it yielded in, a time or the end of the frame.
         internal int yieldFrame;
         internal double resumeAt;
         internal bool endOfFrame;
-        internal Coroutine waitFor;
     }
 }

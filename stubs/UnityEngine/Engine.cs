@@ -1,5 +1,5 @@
 // Stand-in for the game engine: the player loop. Life cycle messages in the engine's order
-// (Awake/OnEnable, Start, FixedUpdate, physics step, Update, coroutines, LateUpdate, end of frame,
+// (Awake/OnEnable, Start, FixedUpdate, physics step, Update, coroutines, end of frame,
 // deferred Destroy, scene loads), coroutines, Instantiate, and scenes built by the host side.
 using System;
 using System.Collections;
@@ -95,8 +95,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Sends OnDisable (and stops coroutines) to what left the active hierarchy, and
-        /// Awake/OnEnable to what entered it.
+        /// Stops the coroutines of what left the active hierarchy, and sends Awake/OnEnable to what
+        /// entered it.
         /// </summary>
         internal static void ActivationChanged(GameObject go, List<GameObject> before)
         {
@@ -106,11 +106,7 @@ namespace UnityEngine
             {
                 if (after.Contains(g)) continue;
                 foreach (var c in g.components.ToArray())
-                    if (c is MonoBehaviour mb)
-                    {
-                        if (mb.awoken && mb.enabled) Call(mb, "OnDisable");
-                        mb.StopAllCoroutines();
-                    }
+                    if (c is MonoBehaviour mb) mb.StopAllCoroutines();
             }
             foreach (var g in after)
             {
@@ -123,7 +119,7 @@ namespace UnityEngine
         internal static void EnabledChanged(Behaviour b)
         {
             if (!(b is MonoBehaviour mb) || !mb.awoken || mb.gameObject.isAsset || !mb.gameObject.activeInHierarchy) return;
-            Call(mb, mb.enabled ? "OnEnable" : "OnDisable");
+            if (mb.enabled) Call(mb, "OnEnable");
         }
         #endregion
 
@@ -195,7 +191,6 @@ namespace UnityEngine
         static void Resume(Coroutine c)
         {
             c.endOfFrame = false;
-            c.waitFor = null;
             c.resumeAt = 0;
             while (!c.done)
             {
@@ -225,12 +220,10 @@ namespace UnityEngine
                     c.stack.Push(nested);
                     continue;
                 }
-                if (yielded is Coroutine other && other.done) continue;
 
                 c.yieldFrame = frame;
                 if (yielded is WaitForSeconds wait) c.resumeAt = time + wait.seconds;
                 else if (yielded is WaitForEndOfFrame) c.endOfFrame = true;
-                else if (yielded is Coroutine waited) c.waitFor = waited;
                 return;
             }
         }
@@ -263,9 +256,6 @@ namespace UnityEngine
         {
             var all = new List<GameObject>();
             Hierarchy(go.transform, all, false);
-            foreach (var g in ActiveObjects(go))
-                foreach (var c in g.components.ToArray())
-                    if (c is MonoBehaviour mb && mb.awoken && mb.enabled) Call(mb, "OnDisable");
             foreach (var g in all)
                 foreach (var c in g.components.ToArray())
                     if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy");
@@ -287,7 +277,6 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                if (mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable");
                 if (mb.awoken) Call(mb, "OnDestroy");
                 mb.StopAllCoroutines();
             }
@@ -351,7 +340,6 @@ namespace UnityEngine
             var go = new GameObject(from.name, source is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go.activeSelfValue = from.activeSelfValue;
             go.tag = from.tag;
-            go.layer = from.layer;
             go.transform.CopyFrom(source);
             map[from] = go;
             map[source] = go.transform;
@@ -380,7 +368,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies what the engine serializes: public and [SerializeField] fields of the project's
+        /// Copies what the engine serializes: public fields of the project's
         /// types, every field of the engine's own components. References into the copied hierarchy
         /// are re-pointed to the copies.
         /// </summary>
@@ -392,7 +380,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-                    if (!EngineType(t) && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                    if (!EngineType(t) && !f.IsPublic) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
                     if (CopyValue(f.GetValue(from), f.FieldType, map, EngineType(t), depth, out var value)) f.SetValue(to, value);
                 }
@@ -524,10 +512,8 @@ namespace UnityEngine
                 foreach (var c in coroutines.ToArray())
                 {
                     if (c.done || c.endOfFrame || c.yieldFrame >= frame) continue;
-                    if (c.waitFor != null ? c.waitFor.done : time + 1e-6 >= c.resumeAt) Resume(c);
+                    if (time + 1e-6 >= c.resumeAt) Resume(c);
                 }
-
-                Pass("LateUpdate");
 
                 foreach (var c in coroutines.ToArray())
                     if (!c.done && c.endOfFrame) Resume(c);

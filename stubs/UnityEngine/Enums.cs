@@ -4,18 +4,12 @@ namespace UnityEngine
     // The engine's numbers for the keys it names.
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
+        N = 110,
+        P = 112,
+        W = 119,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        RightShift = 303, LeftShift,
-        Mouse0 = 323, Mouse1, Mouse2,
     }
 
     public enum TouchPhase
@@ -23,8 +17,6 @@ namespace UnityEngine
         Began,
         Moved,
         Stationary,
-        Ended,
-        Canceled,
     }
 
     // Settable, so the host side can make touches.
@@ -36,11 +28,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown,
+        Basque, Belarusian, Catalan, English, French, German, Portuguese, Russian, Spanish, Ukrainian,
     }
 
     public static class SleepTimeout

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal int sceneHandle;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object")
         {

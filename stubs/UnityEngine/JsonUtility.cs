@@ -1,6 +1,5 @@
 // Stand-in for the game engine: JsonUtility, only the members the project calls.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
@@ -9,8 +8,9 @@ using System.Text.Json.Serialization.Metadata;
 namespace UnityEngine
 {
     /// <summary>
-    /// Reads and writes what the engine serializes: public instance fields and [SerializeField]
-    /// private ones, base class fields first; never properties, static or [NonSerialized] fields.
+    /// Reads and writes what the engine serializes of the one type the project gives it (Maze.Maze:
+    /// no base class, a public constructor with arguments): public instance fields; never
+    /// properties or static fields.
     /// </summary>
     public static class JsonUtility
     {
@@ -42,28 +42,16 @@ namespace UnityEngine
             if (info.Kind != JsonTypeInfoKind.Object)
                 return;
             info.Properties.Clear();
-            var types = new List<Type>();
-            for (Type t = info.Type; t != null && t != typeof(object); t = t.BaseType)
-                types.Insert(0, t);
-            foreach (Type t in types)
+            foreach (FieldInfo f in info.Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                        continue;
-                    JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
-                    p.Get = f.GetValue;
-                    p.Set = f.SetValue;
-                    info.Properties.Add(p);
-                }
+                JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+                p.Get = f.GetValue;
+                p.Set = f.SetValue;
+                info.Properties.Add(p);
             }
             // The engine fills fields without calling a constructor that takes arguments.
             Type type = info.Type;
-            if (!type.IsValueType && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) == null)
-            {
-                bool hidden = type.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, Type.EmptyTypes) != null;
-                info.CreateObject = () => hidden ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
-            }
+            info.CreateObject = () => RuntimeHelpers.GetUninitializedObject(type);
         }
     }
 }

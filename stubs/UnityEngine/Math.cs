@@ -11,7 +11,6 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
         public static Vector2 up => new Vector2(0, 1);
         public static Vector2 down => new Vector2(0, -1);
         public static Vector2 right => new Vector2(1, 0);
@@ -68,8 +67,6 @@ namespace UnityEngine
             this = m > 1e-5f ? this / m : zero;
         }
 
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -99,61 +96,45 @@ namespace UnityEngine
 
     public struct Vector3Int
     {
-        public int x, y, z;
+        public int x, y;
 
-        public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
+        public Vector3Int(int x, int y) { this.x = x; this.y = y; }
 
-        public static Vector3Int zero => new Vector3Int(0, 0, 0);
-        public static Vector3Int up => new Vector3Int(0, 1, 0);
-        public static Vector3Int down => new Vector3Int(0, -1, 0);
-        public static Vector3Int left => new Vector3Int(-1, 0, 0);
-        public static Vector3Int right => new Vector3Int(1, 0, 0);
+        public static Vector3Int zero => new Vector3Int(0, 0);
+        public static Vector3Int up => new Vector3Int(0, 1);
+        public static Vector3Int down => new Vector3Int(0, -1);
+        public static Vector3Int left => new Vector3Int(-1, 0);
+        public static Vector3Int right => new Vector3Int(1, 0);
 
         // Maze/Controller.cs scales a Vector3Int by a float time step.
-        public static Vector3 operator *(float d, Vector3Int a) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
+        public static Vector3 operator *(float d, Vector3Int a) => new Vector3(a.x * d, a.y * d);
+        public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y);
     }
 
+    // Turns about Z only, the one axis the project turns about: x and y are always 0, so only z
+    // and w are kept.
     public struct Quaternion : IEquatable<Quaternion>
     {
-        public float x, y, z, w;
+        public float z, w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public Quaternion(float z, float w) { this.z = z; this.w = w; }
 
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        public static Quaternion identity => new Quaternion(0, 1);
 
-        // Degrees; the engine turns around Z, then X, then Y.
+        // Degrees; the project turns around Z only, so x and y are not read.
         public static Quaternion Euler(float x, float y, float z)
         {
-            double hx = x * Mathf.Deg2Rad / 2, hy = y * Mathf.Deg2Rad / 2, hz = z * Mathf.Deg2Rad / 2;
-            Quaternion qx = new Quaternion((float)Math.Sin(hx), 0, 0, (float)Math.Cos(hx));
-            Quaternion qy = new Quaternion(0, (float)Math.Sin(hy), 0, (float)Math.Cos(hy));
-            Quaternion qz = new Quaternion(0, 0, (float)Math.Sin(hz), (float)Math.Cos(hz));
-            return qy * qx * qz;
+            double hz = z * Mathf.Deg2Rad / 2;
+            return new Quaternion((float)Math.Sin(hz), (float)Math.Cos(hz));
         }
 
-        // Reads the Z-X-Y angles back from the rotation matrix, each in [0, 360).
+        // The Z angle back from the rotation matrix, in [0, 360); x and y are 0.
         public Vector3 eulerAngles
         {
             get
             {
-                double m12 = 2 * (y * z - w * x), m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
-                double m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
-                double m20 = 2 * (x * z - w * y), m00 = 1 - 2 * (y * y + z * z);
-                // cos(x) from two entries keeps x exact near +-90 degrees, where asin would not.
-                double cx = Math.Sqrt(m02 * m02 + m22 * m22), ax = Math.Atan2(-m12, cx), ay, az;
-                if (cx > 1e-4)
-                {
-                    ay = Math.Atan2(m02, m22);
-                    az = Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    // Gimbal lock: Y and Z turn about the same axis, so all of it goes to Y.
-                    ay = Math.Atan2(-m20, m00);
-                    az = 0;
-                }
-                return new Vector3(Wrap(ax), Wrap(ay), Wrap(az));
+                double m10 = 2 * (w * z), m11 = 1 - 2 * (z * z);
+                return new Vector3(0, 0, Wrap(Math.Atan2(m10, m11)));
             }
         }
 
@@ -164,77 +145,70 @@ namespace UnityEngine
             return d >= 360f ? 0f : d;
         }
 
-        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+        public static float Dot(Quaternion a, Quaternion b) => a.z * b.z + a.w * b.w;
 
         public static Quaternion Inverse(Quaternion q)
         {
             float n = Dot(q, q);
-            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+            return new Quaternion(-q.z / n, q.w / n);
         }
 
         public void Normalize()
         {
             float m = (float)Math.Sqrt(Dot(this, this));
-            this = m < Mathf.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m);
+            this = m < Mathf.Epsilon ? identity : new Quaternion(z / m, w / m);
         }
-
-        public static Quaternion Normalize(Quaternion q) { q.Normalize(); return q; }
 
         // Clamped and normalized, along the shorter way round.
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
             float s = Dot(a, b) < 0 ? -1f : 1f;
-            Quaternion r = new Quaternion(a.x + (s * b.x - a.x) * t, a.y + (s * b.y - a.y) * t,
-                a.z + (s * b.z - a.z) * t, a.w + (s * b.w - a.w) * t);
+            Quaternion r = new Quaternion(a.z + (s * b.z - a.z) * t, a.w + (s * b.w - a.w) * t);
             r.Normalize();
             return r;
         }
 
+        // Between directions in the XY plane (z is not read), so a turn about Z.
         public static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
-            Vector3 f = from.normalized, t = to.normalized;
-            float d = Vector3.Dot(f, t);
+            Vector2 f = ((Vector2)from).normalized, t = ((Vector2)to).normalized;
+            float d = Vector2.Dot(f, t);
             if (d >= 1f - 1e-6f)
                 return identity;
             if (d <= -1f + 1e-6f)
             {
-                // Opposite directions: half a turn about any axis normal to them.
-                Vector3 axis = Vector3.Cross(Vector3.right, f);
-                if (axis.sqrMagnitude < 1e-6f)
-                    axis = Vector3.Cross(Vector3.up, f);
-                axis.Normalize();
-                return new Quaternion(axis.x, axis.y, axis.z, 0);
+                // Opposite directions: half a turn, the way round the normal to Vector3.right (or
+                // else to Vector3.up) gives.
+                float axis = f.y * f.y < 1e-6f ? -f.x : f.y;
+                return new Quaternion(axis / (float)Math.Sqrt(axis * axis), 0);
             }
-            Vector3 c = Vector3.Cross(f, t);
             float s = (float)Math.Sqrt((1 + d) * 2);
-            return Normalize(new Quaternion(c.x / s, c.y / s, c.z / s, s / 2));
+            Quaternion q = new Quaternion((f.x * t.y - f.y * t.x) / s, s / 2);
+            q.Normalize();
+            return q;
         }
 
         public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(
-            l.w * r.x + l.x * r.w + l.y * r.z - l.z * r.y,
-            l.w * r.y + l.y * r.w + l.z * r.x - l.x * r.z,
-            l.w * r.z + l.z * r.w + l.x * r.y - l.y * r.x,
-            l.w * r.w - l.x * r.x - l.y * r.y - l.z * r.z);
+            l.w * r.z + l.z * r.w,
+            l.w * r.w - l.z * r.z);
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            float xx = q.x * q.x, yy = q.y * q.y, zz = q.z * q.z;
-            float xy = q.x * q.y, xz = q.x * q.z, yz = q.y * q.z;
-            float wx = q.w * q.x, wy = q.w * q.y, wz = q.w * q.z;
+            float zz = q.z * q.z, wz = q.w * q.z;
             return new Vector3(
-                (1 - 2 * (yy + zz)) * v.x + 2 * (xy - wz) * v.y + 2 * (xz + wy) * v.z,
-                2 * (xy + wz) * v.x + (1 - 2 * (xx + zz)) * v.y + 2 * (yz - wx) * v.z,
-                2 * (xz - wy) * v.x + 2 * (yz + wx) * v.y + (1 - 2 * (xx + yy)) * v.z);
+                (1 - 2 * zz) * v.x - 2 * wz * v.y,
+                2 * wz * v.x + (1 - 2 * zz) * v.y,
+                v.z);
         }
 
         // The same rotation within float error, as the engine compares them.
         public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
-        public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
+        public bool Equals(Quaternion o) => z.Equals(o.z) && w.Equals(o.w);
         public override bool Equals(object o) => o is Quaternion q && Equals(q);
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+        public override int GetHashCode() => HashCode.Combine(z, w);
     }
 
     public struct Color : IEquatable<Color>
@@ -250,8 +224,7 @@ namespace UnityEngine
         public static Color black => new Color(0, 0, 0);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
         public static Color cyan => new Color(0, 1, 1);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public static Color grey => gray;
+        public static Color grey => new Color(0.5f, 0.5f, 0.5f);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -262,8 +235,8 @@ namespace UnityEngine
         public static bool operator ==(Color x, Color y) => x.Equals(y);
         public static bool operator !=(Color x, Color y) => !x.Equals(y);
 
-        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), 255);
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f);
         static byte ToByte(float f) => (byte)Mathf.Round(Mathf.Clamp01(f) * 255f);
 
         public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
@@ -272,13 +245,15 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
+    // Opaque: the project makes them only with alpha 255, so alpha is not kept (a Color made from
+    // one has alpha 1).
     public struct Color32
     {
-        public byte r, g, b, a;
+        public byte r, g, b;
 
-        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; }
 
-        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
+        public override string ToString() => $"RGB({r}, {g}, {b})";
     }
 
     public struct Rect

@@ -1,5 +1,5 @@
 // Stand-in for the game engine: the base of every engine object. A destroyed object compares
-// equal to null and converts to false, as the engine's objects do.
+// equal to null, as the engine's objects do.
 
 namespace UnityEngine
 {
@@ -30,11 +30,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b)
         {
             return !(a == b);
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
         }
 
         public override bool Equals(object other)

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1;
-        public float mass = 1;
         Vector2 force;
 
         public void AddForce(Vector2 force)
@@ -20,7 +19,7 @@ namespace UnityEngine
         /// </summary>
         internal void Simulate(float dt)
         {
-            velocity += (new Vector2(0, -9.81f) * gravityScale + force / mass) * dt;
+            velocity += (new Vector2(0, -9.81f) * gravityScale + force) * dt;
             force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);
         }
@@ -33,17 +32,15 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
     }
 
     public struct ContactPoint2D
     {
-        public Vector2 point { get; private set; }
         public Vector2 normal { get; private set; }
 
-        public ContactPoint2D(Vector2 point, Vector2 normal)
+        public ContactPoint2D(Vector2 normal)
         {
-            this.point = point;
             this.normal = normal;
         }
     }

@@ -101,7 +101,7 @@ namespace UnityEngine
     public class Material : Object
     {
         public Texture mainTexture;
-        public Vector2 mainTextureScale = Vector2.one;
+        public Vector2 mainTextureScale = new Vector2(1, 1);
         public Vector2 mainTextureOffset;
     }
 

@@ -170,35 +170,26 @@ namespace UnityEngine
             Vertical
         }
 
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
-
-        Vector2 ParentSize
-        {
-            get { return parentTransform is RectTransform p ? p.rect.size : Vector2.zero; }
-        }
 
         public Rect rect
         {
             get
             {
-                var parentSize = ParentSize;
-                var size = new Vector2(sizeDelta.x + parentSize.x * (anchorMax.x - anchorMin.x),
-                    sizeDelta.y + parentSize.y * (anchorMax.y - anchorMin.y));
+                var size = sizeDelta;
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
 
+        // The middle of the parent's rect, where the anchors sit.
         Vector2 AnchorReference
         {
             get
             {
                 if (!(parentTransform is RectTransform p)) return Vector2.zero;
                 var r = p.rect;
-                return new Vector2(r.x + r.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x),
-                    r.y + r.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y));
+                return new Vector2(r.x + r.width * 0.5f, r.y + r.height * 0.5f);
             }
         }
 
@@ -214,9 +205,8 @@ namespace UnityEngine
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            var parentSize = ParentSize;
-            if (axis == Axis.Horizontal) sizeDelta.x = size - parentSize.x * (anchorMax.x - anchorMin.x);
-            else sizeDelta.y = size - parentSize.y * (anchorMax.y - anchorMin.y);
+            if (axis == Axis.Horizontal) sizeDelta.x = size;
+            else sizeDelta.y = size;
         }
 
         internal override void CopyFrom(Transform other)
@@ -224,8 +214,6 @@ namespace UnityEngine
             base.CopyFrom(other);
             if (other is RectTransform r)
             {
-                anchorMin = r.anchorMin;
-                anchorMax = r.anchorMax;
                 pivot = r.pivot;
                 sizeDelta = r.sizeDelta;
             }
