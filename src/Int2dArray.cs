@@ -142,6 +142,14 @@ public class Int2dArray
 	public enum Direction { Left, Right, Up, Down }
 
     /// <summary>
+    /// A diagonal stops at whichever edge comes first.
+    /// </summary>
+    int DiagonalSize(int row, int col, Direction vertical, Direction horizontal)
+    {
+        return Mathf.Min(vertical == Direction.Down ? y - 1 - row : row, horizontal == Direction.Right ? x - 1 - col : col) + 1;
+    }
+
+    /// <summary>
     /// Each step moves one row and one column, so the flat offset is ±x ±1. Down and Right in a
     /// 4-wide grid steps by 5.
     /// </summary>
@@ -152,8 +160,7 @@ public class Int2dArray
 
         int start_index = row * x + col;
 
-        // A diagonal stops at whichever edge comes first.
-        int size = Mathf.Min(vertical == Direction.Down ? y - 1 - row : row, horizontal == Direction.Right ? x - 1 - col : col) + 1;
+        int size = DiagonalSize(row, col, vertical, horizontal);
 
         int[] newSegment = new int[size];
 
@@ -238,7 +245,7 @@ public class Int2dArray
         ind_offset += horizontal == Direction.Right? 1: -1;
 
         int start = row * x + col;
-        int size = Mathf.Min(vertical == Direction.Down ? y - 1 - row : row, horizontal == Direction.Right ? x - 1 - col : col) + 1;
+        int size = DiagonalSize(row, col, vertical, horizontal);
         for (int i = 0; i < size; i++)
             m[start + i * ind_offset] = value;
     }
@@ -305,8 +312,7 @@ public class Int2dArray
 
         int start_index = row * x + col;
 
-        // A diagonal stops at whichever edge comes first.
-        int size = Mathf.Min(vertical == Direction.Down ? y - 1 - row : row, horizontal == Direction.Right ? x - 1 - col : col) + 1;
+        int size = DiagonalSize(row, col, vertical, horizontal);
 
         for (int i = 0; i < size; i++)
         {
