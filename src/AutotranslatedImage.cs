@@ -31,7 +31,7 @@ public class AutotranslatedImage : MonoBehaviour
     //==============================================================================
     void Start()
     {
-        // User data may not be loaded yet at Start, so the swap is put off by one frame.
+        // User data may not be loaded yet at Start, so the swap waits until it is ready.
         if(!ManagerUser.READY)
             StartCoroutine(delayedStart());
         else
@@ -39,7 +39,8 @@ public class AutotranslatedImage : MonoBehaviour
     }
     IEnumerator delayedStart()
     {
-        yield return null;
+        while (!ManagerUser.READY)
+            yield return null;
         changeImage();
     }
     void changeImage()

@@ -22,6 +22,7 @@ public class Level : MonoBehaviour
 
     [Header("Generic")] [Tooltip("Si esta marcado va con tiempo")] public int iterations = 5;
     public float gameTime = 60;
+    float initialGameTime;
     public int congratsGap = 40;
     public bool playInstructionOnEnter = true;
 
@@ -56,6 +57,7 @@ public class Level : MonoBehaviour
         currentLevel = 0;
         score = 0;
         currentGap = 0;
+        initialGameTime = gameTime;
 
         Start2();
 
@@ -120,6 +122,7 @@ public class Level : MonoBehaviour
         currentLevel = 0;
         score = 0;
         currentGap = 0;
+        gameTime = initialGameTime;
 
         gameFinished = false;
 

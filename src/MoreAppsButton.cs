@@ -79,7 +79,9 @@ public class MoreAppsButton : MonoBehaviour {
 
     public void ClosePanel() {
         moreAppsPanel.SetActive(false);
-        Menu.Controller.instance.MovementUnblock();
+        if(Menu.Controller.instance != null) {
+            Menu.Controller.instance.MovementUnblock();
+        }
     }
 
     public void ShowBanner() {
@@ -90,8 +92,10 @@ public class MoreAppsButton : MonoBehaviour {
 
         var bannerImage = bannerObject.transform.GetChild(0).GetChild(0).GetComponent<Image>();
         bannerImage.sprite = bannerApp.banner;
+        var shownApp = bannerApp;
+        bannerObject.GetComponent<Button>().onClick.RemoveAllListeners();
         bannerObject.GetComponent<Button>().onClick.AddListener(() => {
-            Application.OpenURL(bannerApp.googleplayurl);
+            Application.OpenURL(shownApp.googleplayurl);
         });
         bannerObject.SetActive(true);
 

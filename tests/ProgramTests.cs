@@ -256,7 +256,7 @@ public class ProgramTests : GameTest
             mesh.gameObject.AddComponent<AutotranslatedTextMeshPro>().translations = new[] { new AutotranslatedTextMeshPro.Translation { Language = "de", Text = "Hallo" } };
         });
 
-        Host.Step();
+        Host.Run(0.05f);
         Assert.Null(image.sprite);
         Assert.Equal("", text.text);
         ManagerUser.DataLoad();
@@ -272,6 +272,11 @@ public class ProgramTests : GameTest
         Boot();
         Menu.Controller menu = null;
         MoreAppsButton apps = null;
+        Menu.Controller.instance = null;
+        Host.LoadScene("Game", () => apps = MoreApps());
+        apps.OpenPanel();
+        apps.ClosePanel();
+        Assert.False(apps.moreAppsPanel.activeSelf);
         Host.LoadScene("Menu", () =>
         {
             menu = new GameObject("Menu").AddComponent<Menu.Controller>();

@@ -165,7 +165,7 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void LevelTimeRunsOutAndEscapeLoadsLoading()
+    public void LevelTimeRunsOutAndRestartsAndEscapeLoadsLoading()
     {
         var level = TestLevel.Load(l =>
         {
@@ -177,6 +177,9 @@ public class RulesTests : GameTest
         Host.Run(0.2f);
         Assert.True(level.gameFinished && level.victory);
         Assert.Equal(0, level.gameTime);
+        level.Restart();
+        Host.Run(0.5f);
+        Assert.False(level.gameFinished);
 
         Host.KeyDown(KeyCode.Escape);
         Host.Step();

@@ -49,6 +49,11 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
+        public void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
         public void Invoke()
         {
             foreach (var call in listeners.ToArray())
