@@ -136,7 +136,7 @@ public class BricksTests : GameTest
     }
 
     [Fact]
-    public void CaughtPowerupGrowsThePaddle()
+    public void CaughtPowerupGrowsThePaddleFacingItsSide()
     {
         var c = Scene();
         c.powerupChance = 1;
@@ -147,9 +147,14 @@ public class BricksTests : GameTest
         Assert.Equal(brick.transform.position, powerup.transform.position);
         Host.Step();
         Assert.True(powerup.transform.position.y < brick.transform.position.y);
+        Host.Pointer(new Vector2(960, 100));
+        Host.MouseDown();
+        Host.Step();
+        Host.Pointer(new Vector2(0, 100));
+        Host.Step();
         powerup.SendMessage("OnTriggerEnter2D", Paddle.GetComponent<Collider2D>());
         Host.Step();
-        Assert.Equal(3, Paddle.localScale.x);
+        Assert.Equal(-3, Paddle.localScale.x);
         Assert.True(powerup == null);
     }
 

@@ -102,7 +102,8 @@ namespace Bricks
         public void UpdateGrowHits(int sumAmount)
         {
             // The paddle stays grown while growHits > 0. A result at or below 0 clamps to 0 and
-            // restores normal size.
+            // restores normal size, unless a timed grow is running. The paddle keeps the side it
+            // faces.
             growHits += sumAmount;
             Vector3 newScale = transform.localScale;
             if(growHits > 0)
@@ -110,24 +111,25 @@ namespace Bricks
             else
             {
                 growHits = 0;
-                newScale.x = normalSize;
+                newScale.x = growRoutine != null ? growSize : normalSize;
             }
-
+            newScale.x *= Mathf.Sign(transform.localScale.x);
 
             transform.localScale = newScale;
         }
 
         IEnumerator TimeGrowPowerUp()
         {
-            // Sets scale.x to an absolute size and restores it after growDuration.
+            // Grows the paddle, facing the same side, and after growDuration leaves its size to
+            // the hit-based grow.
             Vector3 scale = transform.localScale;
-            scale.x = growSize;
+            scale.x = growSize * Mathf.Sign(scale.x);
             transform.localScale = scale;
 
             yield return new WaitForSeconds(growDuration);
 
-            scale.x = normalSize;
-            transform.localScale = scale;
+            growRoutine = null;
+            UpdateGrowHits(0);
         }
     }
 }
