@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Maze;
 using UnityEngine;
@@ -170,5 +171,16 @@ public class MazeTests : GameTest
         Assert.Equal(220, lines.childCount);
         Assert.True(game.mazeLoaded);
         AssertAt(0, 0);
+    }
+
+    [Fact]
+    public void MazesOfAnyShapeAreSavedAndLoadedByName()
+    {
+        var maze = new MazeData(3, 2);
+        Assert.True(maze.GetHorizontal(2, 2) && maze.GetVertical(3, 1));
+        Directory.CreateDirectory(MazeData.SAVE_PATH);
+        maze.Save("wide");
+        Host.AddResource("Maze/wide", new TextAsset(File.ReadAllText(MazeData.SAVE_PATH + "/wide.json")));
+        Assert.Equal(3, MazeData.Load("wide").width);
     }
 }

@@ -36,8 +36,11 @@ namespace Maze
 
             for (int x = 0; x < width; x++)
             {
-                SetHorizontal(x, width, true);
-                SetVertical(width, x, true);
+                SetHorizontal(x, height, true);
+            }
+            for (int y = 0; y < height; y++)
+            {
+                SetVertical(width, y, true);
             }
 
             // Every line starts as a wall; levels are made by clearing lines.
@@ -75,9 +78,9 @@ namespace Maze
             // A missing file yields null, so callers must check the result.
             if (File.Exists(path))
             {
-                PlayerPrefs.SetString("previous_maze", filename);
-                TextAsset ta = Resources.Load<TextAsset>("/Maze/" + filename);
+                TextAsset ta = Resources.Load<TextAsset>("Maze/" + filename);
                 Maze maze = JsonUtility.FromJson<Maze>(ta.text);
+                PlayerPrefs.SetString("previous_maze", filename);
                 return maze;
             }
             else
