@@ -127,7 +127,7 @@ namespace Safari {
 
         protected override void Next2()
         {
-            answerId ++;
+            answerId = (answerId + 1) % animals.Length;
         }
 
         protected override void Update2()
