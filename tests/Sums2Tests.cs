@@ -60,6 +60,7 @@ public class Sums2Tests : GameTest
                 Assert.Equal(values, alive.Select(b => int.Parse(b.buttonValue.text)));
             }
             right.SendMessage("OnMouseDown");
+            right.SendMessage("OnMouseDown");
             Assert.Equal("Moco_out", right.anim.state);
             Host.Run(1.1f);
             Assert.True(right == null);

@@ -117,8 +117,9 @@ namespace Sums2
                         answerButtonsList[i].anim.Play("Moco_out");
                         Wallet.instance.StarsExplosion(42, answerButtonsList[i].transform.position);
                         // Destroyed a second later so Moco_out can play. The list entry goes at
-                        // once, so NewSum skips it.
+                        // once, so NewSum skips it, and its id goes too, so a tap meanwhile is wrong.
                         Destroy(answerButtonsList[i].gameObject, 1);
+                        answerButtonsList[i].id = -1;
                         answerButtonsList.RemoveAt(i);
                         break;
                     }
