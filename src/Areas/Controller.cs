@@ -75,9 +75,10 @@ namespace Areas
             hand.gameObject.SetActive(false);
 
             // After the in animation, the hand demonstrates a move from the first colour button to
-            // the first area with colour 0.
+            // the first area with colour 0, unless an area painted before then removed it.
             StartCoroutine(Utils.ActionRoutine(durationAnimation, () =>
             {
+                if (hand == null) return;
                 hand.gameObject.SetActive(true);
                 hand.ClickTravelClick(colorsButtons[0].transform.position, currentDraw.GetFirstAreaPos());
             }));
