@@ -146,8 +146,9 @@ public class BattleshipsTests : GameTest
         Drag(buttons[0], Vector2.zero, Point(Player, 1, 2), Point(Player, 4, 2));
         Assert.Equal("0", buttons[0].counter.text);
         Assert.True(Enumerable.Range(1, 3).All(x => At(grid, x, 2).hasShip));
-        // A drop off the grid is discarded; finishing waits for every ship.
+        // A drop off the grid, or where the ship never fit, is discarded; finishing waits for every ship.
         Drag(buttons[1], Vector2.zero, new Vector2(100, 100));
+        Drag(buttons[1], Vector2.zero, Point(Player, 4, 2));
         c.CallbackFinishShipPlacement();
         Assert.True(c.placingShips);
         Drag(buttons[1], Vector2.zero, Point(Player, 0, 0));
@@ -180,5 +181,21 @@ public class BattleshipsTests : GameTest
         Assert.Contains(ships, s => !s.horizontal && s.rect.localRotation == Quaternion.Euler(0, 0, -90));
         // A ship may start at the last place where it fits, so it can end on the corner cell.
         Assert.True(At(c.enemyGridRectTransform, 4, 4).hasShip);
+    }
+
+    [Fact]
+    public void EnemyTurnEndsWhenItsDrawsFindNoFreeCell()
+    {
+        var c = Scene(144, 1);
+        Host.Run(2.7f);
+        c.CallbackSelectMode(Controller.Mode.Match);
+        Host.Run(2.7f);
+        Drag(c.placementParent.GetComponentInChildren<PanelShip>(), Vector2.zero, Point(Player, 0, 0));
+        c.CallbackFinishShipPlacement();
+        // Late game: every player cell but the ship's is hit, and this seed's 100 draws miss it.
+        foreach (var cell in Cells(c.playerGridRectTransform).Where(x => !x.hasShip)) cell.Hit(false);
+        // Match's enemy cells follow Solo's in the grid.
+        Shoot(c, EnemyCells(c).Skip(25).First(x => !x.hasShip));
+        Assert.True(c.playerTurn);
     }
 }

@@ -457,9 +457,6 @@ namespace Battleships
             Vector2 mousePosition = Input.mousePosition;
             if (RectTransformUtility.RectangleContainsScreenPoint(playerGridRectTransform, mousePosition))
             {
-                // Si se entra en el panel, se deja colocado
-                placementEntered = true;
-
                 // Offset from the grid's top-left. y is negative below the top, hence Abs. With a
                 // pitch of 100, a pointer 150 right and 230 down maps to column 1, row 2.
                 mousePosition.x -= playerGridRectX;
@@ -472,6 +469,9 @@ namespace Battleships
                 // otherwise it stays at the last valid cell.
                 if (HasFreeSpace(posicionY, posicionX, placementPanelShip.shipModel.size, true, playerCells))
                 {
+                    // Si encaja en el panel, se deja colocado
+                    placementEntered = true;
+
                     placementRect.anchoredPosition = playerCells[posicionY, posicionX].rect.anchoredPosition;
 
                     placementPositionY = posicionY;
@@ -480,7 +480,7 @@ namespace Battleships
             }
             else
             {
-                // Once the ship has entered the grid, leaving it no longer drags the ship out.
+                // Once the ship has snapped into the grid, leaving it no longer drags the ship out.
                 if (!placementEntered)
                 {
                     // De lo contrario, se sigue al puntero
@@ -496,7 +496,7 @@ namespace Battleships
                 return;
             }
 
-            // A ship that reached the grid is committed at its last snapped cell.
+            // A ship that snapped into the grid is committed at its last snapped cell.
             if (placementEntered)
             {
                 placementPanelShip.Substract();
@@ -523,7 +523,7 @@ namespace Battleships
             }
             else
             {
-                // A drop that never reached the grid discards the ship, and the count is
+                // A drop that never snapped into the grid discards the ship, and the count is
                 // unchanged.
                 Destroy(placementObject);
                 placementPanelShip = null;
@@ -875,12 +875,12 @@ namespace Battleships
                 {
                     tries++;
 
-                    // After 100 draws that all land on hit cells, this returns without ending the
-                    // turn.
+                    // After 100 draws that all land on hit cells, the enemy fires no shot and the
+                    // turn ends.
                     if (tries > 100)
                     {
                         Debug.Log("FUCK YOU [IA]");
-                        return;
+                        break;
                     }
 
                     int positionY = Random.Range(0, size);
