@@ -73,6 +73,7 @@ public class BattleshipsWorldTests : GameTest
         var label = holder.GetChild(0).GetComponent<TextMeshPro>();
         Assert.Equal("J", label.text);
         Assert.Equal(new Vector3(9, 0), holder.localPosition);
+        Assert.Equal(10, board.coordinatesHorizontal.GetComponentsInChildren<TextMeshPro>().Length);
         Host.Run(2.6f);
         Assert.Equal(Color.white, label.color);
 

@@ -6,7 +6,7 @@ namespace BattleshipsWorld
 {
     /// <summary>
     /// Fades in a row of coordinate labels. This object is label 0, and each further label is a
-    /// clone of it placed along offset.
+    /// clone of the one before it placed along offset.
     /// </summary>
     public class Coordinates : MonoBehaviour
     {
@@ -46,12 +46,14 @@ namespace BattleshipsWorld
                 GameObject hijoCreado = new GameObject();
                 Transform thisTransform = hijoCreado.transform;
                 hijoCreado.name = "Placeholder" + i;
+                // Cloned before its holder joins this object, from the label before it, so no clone
+                // copies the holders.
+                GameObject instantiatedObject = Instantiate(objects[i - 1], thisTransform);
                 thisTransform.parent = transform;
                 // Holder i sits at i * offset, so with offset (1,0,0) label 3 sits at local x = 3.
                 thisTransform.localPosition = i * offset;
                 thisTransform.localScale = Vector3.one;
 
-                GameObject instantiatedObject = Instantiate(gameObject, thisTransform);
                 TMPro.TextMeshPro tm = instantiatedObject.GetComponent<TMPro.TextMeshPro>();
 
                 // The clone carries a copy of this component. Removing it leaves this instance as
