@@ -101,6 +101,18 @@ public class MatchRotationTests : GameTest
     }
 
     [Fact]
+    public void QuickLastTapsSolveThePuzzleOnce()
+    {
+        Play(Sprite(30, 20));
+        foreach (var tile in Tiles)
+            for (int turns = Turns(tile); turns % 4 != 0; turns++)
+                tile.SendMessage("OnMouseDown");
+        Host.Run(0.7f);
+        Assert.Equal(30, game.score);
+        Assert.Equal(0.5f, game.bar.fill.fillAmount);
+    }
+
+    [Fact]
     public void TexturesOfAnotherShapeArePaddedWithTheFillColour()
     {
         Play(Sprite(20, 20), Sprite(60, 10));

@@ -105,7 +105,13 @@ namespace MatchRotation {
                 indexs = Utils.ShuffledIndexArray(textures.Length);
             }
             for (int i = 0; i < divisions.Length; i++)
+            {
+                Destroy(divisions[i].GetComponent<Renderer>().material);
                 Destroy(divisions[i]);
+            }
+            // From the second build on, the shown texture is one built here, not the model's own.
+            if (divisions.Length > 0)
+                Destroy(mat.mainTexture);
 
             Sprite nextText = textures[indexs[index]];
             
@@ -127,7 +133,8 @@ namespace MatchRotation {
                 {
                     // Example: modelRelation 1.5 and a 100×100 texture give 150 - 100 = 50 extra
                     // pixels, so 25 fill columns go on each side.
-                    int additionalPixels = (int)(modelRelation * height) - width;
+                    // An odd count loses one pixel, so the two equal strips fill the texture.
+                    int additionalPixels = ((int)(modelRelation * height) - width) / 2 * 2;
                     Texture2D replacement = new Texture2D(width + additionalPixels, height);
 
                     int total = additionalPixels / 2;
@@ -139,6 +146,7 @@ namespace MatchRotation {
                     replacement.SetPixels(actualTex.width + total, 0, total, height, filled);
 
                     replacement.Apply();
+                    Destroy(actualTex);
                     actualTex = replacement;
                 }
                 //Si el modelo es más ancho que el actual hay que añadir arriba y abajo blanco
@@ -146,7 +154,8 @@ namespace MatchRotation {
                 {
                     // Example: modelRelation 1 and a 200×100 texture give 200 - 100 = 100 extra
                     // pixels, so 50 fill rows go above and below.
-                    int additionalPixels = (int)(width / modelRelation) - height;
+                    // An odd count loses one pixel, as above.
+                    int additionalPixels = ((int)(width / modelRelation) - height) / 2 * 2;
                     Texture2D replacement = new Texture2D(width, height + additionalPixels);
 
                     int total = additionalPixels / 2;
@@ -157,6 +166,7 @@ namespace MatchRotation {
                     replacement.SetPixels(0, actualTex.height + total, width, total, filled);
 
                     replacement.Apply();
+                    Destroy(actualTex);
                     actualTex = replacement;
                 }
             }
@@ -282,6 +292,9 @@ namespace MatchRotation {
             Transform single = divisions[index].transform;
             Quaternion rot1 = single.rotation;
             Quaternion rot2 = Quaternion.Euler(0, 0, answers[index] * 90);
+            // Read at the tap, so only the tap that solves the puzzle finishes it, not an earlier
+            // turn still running.
+            bool solved = wrong == 0;
 
             float time = 0;
             while (time < rotationTime)
@@ -294,7 +307,7 @@ namespace MatchRotation {
 
             // The solved check runs after the turn animation, so the last turn is seen before the
             // next image appears.
-            if(wrong == 0)
+            if(solved)
             {
                 Wallet.instance.ScorePoints(pointsPuzzle, 0);
                 AddScore(pointsPuzzle);
