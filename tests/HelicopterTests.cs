@@ -35,7 +35,7 @@ public class HelicopterTests : GameTest
             game.hand = Hand();
             game.lifes = 3;
             game.heliInvencibility = 0.5f;
-            game.totalDistance = 300;
+            game.totalDistance = 5;
             game.lifesText = Child(go, "Lifes").AddComponent<Text>();
             game.distanceText = Child(go, "Distance").AddComponent<Text>();
             game.lifePanel = Child(go, "LifePanel");
@@ -143,6 +143,18 @@ public class HelicopterTests : GameTest
         Host.Run(1);
         Touch<Terrain>(0);
         Assert.Equal(1, game.lifes);
+    }
+
+    [Fact]
+    public void SpeedAndDistanceGrowBySecondsAsTheLevelMovesAtAnyFrameRate()
+    {
+        Play(true);
+        Host.Run(3.1f);
+        Host.Run(0.6f, 1 / 30f);
+        Assert.Equal(4, game.speed);
+        float x = game.levelTrans.position.x, d = game.distance;
+        Host.Run(0.5f, 1 / 30f);
+        Assert.Equal(game.levelTrans.position.x - x, game.distance - d, 3);
     }
 
     [Fact]

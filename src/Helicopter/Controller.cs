@@ -33,7 +33,8 @@ namespace Helicopter
         public float levelMinSpeed = 1f;
         public float levelMaxSpeed = 4f;
         public float levelAccelerationWait = 4f;
-        public float levelAcceleration = 0.1f;
+        // Speed gained per second while accelerating.
+        public float levelAcceleration = 6f;
         public float levelHitDeceleration = 1f;
 
         public int levelAreasBufferSize = 3;
@@ -177,9 +178,9 @@ namespace Helicopter
             if (!movementEnabled)
                 return;
 
-            // Distance grows by speed once per frame; at speed 4, a totalDistance of 1000 takes
-            // 250 frames.
-            distance += speed;
+            // Distance grows by speed per second, as the level moves; at speed 4, a totalDistance
+            // of 1000 takes 250 seconds.
+            distance += speed * Time.deltaTime;
             if (!adventure)
                 distanceText.text = ((int)distance).ToString();
 
@@ -189,7 +190,7 @@ namespace Helicopter
             progressSlider.value = distance / totalDistance;
 
             if (accelerateEnabled)
-                speed = Mathf.Min(speed + levelAcceleration, levelMaxSpeed);
+                speed = Mathf.Min(speed + levelAcceleration * Time.deltaTime, levelMaxSpeed);
 
             // Lerp clamps t. A vertical velocity of -5 gives -heliTiltMax/2 and +5 gives
             // heliTiltMax; with 30, level flight tilts 7.5.
@@ -339,14 +340,15 @@ namespace Helicopter
             accelerateEnabled = false;
             // Acceleration resumes after levelAccelerationWait seconds; invincibility ends after
             // heliInvencibility seconds.
+            // Neither resumes once the final area's glide has begun.
             StartCoroutine(Utils.ActionRoutine(levelAccelerationWait, () =>
             {
-                accelerateEnabled = true;
+                accelerateEnabled = !lastWall;
             }));
             heliInvencible = true;
             StartCoroutine(Utils.ActionRoutine(heliInvencibility, () =>
             {
-                heliInvencible = false;
+                heliInvencible = lastWall;
             }));
         }
 
