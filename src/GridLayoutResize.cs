@@ -35,17 +35,17 @@ public class GridLayoutResize : MonoBehaviour {
         Canvas.ForceUpdateCanvases();
 
         if (resizeWidthChildren) {
-            int num = transform.childCount;
+            int childCount = transform.childCount;
             if (vertical)
             {
                 // Height = (cell + spacing) × rows, a part-filled last row counted. For example,
                 // 100 + 10 with 7 children in 2 cols gives 4 rows, 440. cols must be non-zero.
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (layout.cellSize.y + layout.spacing.y) * ((num + cols - 1) / cols));
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (layout.cellSize.y + layout.spacing.y) * ((childCount + cols - 1) / cols));
             }
             if (horizontal)
             {
                 // Width counts columns the same way, so rows must be non-zero.
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (layout.cellSize.x + layout.spacing.x) * ((num + rows - 1) / rows));
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (layout.cellSize.x + layout.spacing.x) * ((childCount + rows - 1) / rows));
             }
         }
 
@@ -59,14 +59,14 @@ public class GridLayoutResize : MonoBehaviour {
     public void UpdateSize()
     {
         if (resizeWidthChildren) {
-            int num = transform.childCount;
+            int childCount = transform.childCount;
             if (vertical)
             {
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (layout.cellSize.y + layout.spacing.y) * ((num + cols - 1) / cols));
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (layout.cellSize.y + layout.spacing.y) * ((childCount + cols - 1) / cols));
             }
             if (horizontal)
             {
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (layout.cellSize.x + layout.spacing.x) * ((num + rows - 1) / rows));
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (layout.cellSize.x + layout.spacing.x) * ((childCount + rows - 1) / rows));
             }
         }
         finished = true;

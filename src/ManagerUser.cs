@@ -134,43 +134,43 @@ public static class ManagerUser {
 
     #region Languages
     private static string GetUserLanguage() {
-        string n;
+        string language;
 
         switch (Application.systemLanguage) {
             case SystemLanguage.Catalan:
-                n = "es";
+                language = "es";
                 break;
             case SystemLanguage.Spanish:
-                n = "es";
+                language = "es";
                 break;
             case SystemLanguage.Basque:
-                n = "es";
+                language = "es";
                 break;
             case SystemLanguage.German:
-                n = "de";
+                language = "de";
                 break;
             case SystemLanguage.French:
-                n = "fr";
+                language = "fr";
                 break;
             case SystemLanguage.Portuguese:
-                n = "pt";
+                language = "pt";
                 break;
             case SystemLanguage.Russian:
-                n = "ru";
+                language = "ru";
                 break;
             case SystemLanguage.Ukrainian:
-                n = "ru";
+                language = "ru";
                 break;
             case SystemLanguage.Belarusian:
-                n = "ru";
+                language = "ru";
                 break;
             default:
-                n = "en";
+                language = "en";
                 break;
         }
 
-        Debug.Log("Final language: " + n);
-        return n;
+        Debug.Log("Final language: " + language);
+        return language;
     }
 
     public static void ChangeLanguage(string leng) {
@@ -214,19 +214,19 @@ public static class ManagerUser {
             }
         }
 
-        Score n = new Score();
+        Score newScore = new Score();
 
-        n.level = level;
-        n.score = score;
-        n.counter = 1;
+        newScore.level = level;
+        newScore.score = score;
+        newScore.counter = 1;
 
-        UserInfo.Scores.Add(n);
+        UserInfo.Scores.Add(newScore);
         ManagerUser.DataSave();
         if (OnScoreLevel != null) {
-            OnScoreLevel(n);
+            OnScoreLevel(newScore);
         }
 
-        return n;
+        return newScore;
     }
 
     public static Score GetScoreLevel(string level) {

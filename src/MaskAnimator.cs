@@ -15,7 +15,7 @@ public class MaskAnimator : MonoBehaviour
 
     private SpriteMask mask;
 
-    private YieldInstruction y;
+    private YieldInstruction frameWait;
 
     private IEnumerator routine;
 
@@ -26,7 +26,7 @@ public class MaskAnimator : MonoBehaviour
         routine = null;
         size = sprites.Length;
         mask = GetComponent<SpriteMask>();
-        y = new WaitForSeconds(frameDuration);
+        frameWait = new WaitForSeconds(frameDuration);
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ public class MaskAnimator : MonoBehaviour
     public void SetFrameDuration(float frameDuration)
     {
         this.frameDuration = frameDuration;
-        y = new WaitForSeconds(frameDuration);
+        frameWait = new WaitForSeconds(frameDuration);
     }
 
     public void StartAnimation()

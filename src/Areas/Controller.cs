@@ -198,9 +198,9 @@ namespace Areas
 
                 // Average brightness. Pure blue (0,0,1) gives 0.33, above the 0.3 default, so its
                 // text is black.
-                var sum = (color.r + color.g + color.b) * 0.33f;
+                var brightness = (color.r + color.g + color.b) * 0.33f;
 
-                textButtons[i].color = sum < whiteColorTextThreshold ? Color.white : Color.black;
+                textButtons[i].color = brightness < whiteColorTextThreshold ? Color.white : Color.black;
 
                 if (useAlphabet)
                 {

@@ -252,14 +252,14 @@ namespace Battleships
         {
             for (int i = 0; i < size * size; i++)
             {
-                var go = Instantiate(cellPrefab, parent).GetComponent<Cell>();
+                var cell = Instantiate(cellPrefab, parent).GetComponent<Cell>();
                 // Row-major order: with size 5, i = 7 gives y = 1, x = 2. The layout must fill
                 // rows left to right from the top for cells to match their indices.
-                go.y = i / size; go.x = i % size;
+                cell.y = i / size; cell.x = i % size;
 
-                go.hit = false;
+                cell.hit = false;
 
-                matrix[go.y, go.x] = go;
+                matrix[cell.y, cell.x] = cell;
 
                 // One cell per cellOffsetTime, so a 5x5 grid at 0.1 s takes about 2.5 s before the
                 // callback.
@@ -807,7 +807,7 @@ namespace Battleships
         /// </summary>
         void EnemyIA()
         {
-            bool hit = false;
+            bool shotFired = false;
             int tries = 0;
 
             // Si el último acertó comprobar si hay algún lado en el que no se haya dado
@@ -848,7 +848,7 @@ namespace Battleships
                     return;
                 }
 
-                hit = true;
+                shotFired = true;
                 cell.Hit(cell.hasShip);
 
                 if (cell.hasShip)
@@ -888,7 +888,7 @@ namespace Battleships
 
                     if (!playerCells[positionY, positionX].hit)
                     {
-                        hit = true;
+                        shotFired = true;
 
                         Cell cell = playerCells[positionY, positionX];
                         cell.Hit(cell.hasShip);
@@ -908,7 +908,7 @@ namespace Battleships
                         }
                     }
                 }
-                while (!hit);
+                while (!shotFired);
             }
 
             // Fin del juego?

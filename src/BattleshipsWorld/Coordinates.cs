@@ -44,15 +44,15 @@ namespace BattleshipsWorld
             for(int i = 1; i < size; i++)
             {
                 GameObject hijoCreado = new GameObject();
-                Transform thisTransform = hijoCreado.transform;
+                Transform holderTransform = hijoCreado.transform;
                 hijoCreado.name = "Placeholder" + i;
                 // Cloned before its holder joins this object, from the label before it, so no clone
                 // copies the holders.
-                GameObject instantiatedObject = Instantiate(objects[i - 1], thisTransform);
-                thisTransform.parent = transform;
+                GameObject instantiatedObject = Instantiate(objects[i - 1], holderTransform);
+                holderTransform.parent = transform;
                 // Holder i sits at i * offset, so with offset (1,0,0) label 3 sits at local x = 3.
-                thisTransform.localPosition = i * offset;
-                thisTransform.localScale = Vector3.one;
+                holderTransform.localPosition = i * offset;
+                holderTransform.localScale = Vector3.one;
 
                 TMPro.TextMeshPro tm = instantiatedObject.GetComponent<TMPro.TextMeshPro>();
 

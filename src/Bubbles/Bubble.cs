@@ -55,11 +55,11 @@ namespace Bubbles
                 controller.OnBubbleCollisionEnter(this, col);
         }
 
-        public void Appear(float f)
+        public void Appear(float wait)
         {
-            // Scale starts at zero and the Appear animation plays after f seconds.
+            // Scale starts at zero and the Appear animation plays after wait seconds.
             pivot.localScale = Vector3.zero;
-            StartCoroutine(EvraTro.Utils.ActionRoutine(f, () => animator.Play("Appear")));
+            StartCoroutine(EvraTro.Utils.ActionRoutine(wait, () => animator.Play("Appear")));
         }
 
         public void Hide()
@@ -80,8 +80,8 @@ namespace Bubbles
         {
             StartCoroutine(EvraTro.Utils.ActionRoutine(wait, () =>
             {
-                GameObject gm = Instantiate(shinePrefab);
-                gm.transform.position = transform.position;
+                GameObject shine = Instantiate(shinePrefab);
+                shine.transform.position = transform.position;
 
                 GameObject explosion = Instantiate(explosionPrefab);
                 explosion.transform.position = transform.position;

@@ -240,8 +240,8 @@ namespace Helicopter
 
             //Instantiate new area
             lastArea = index;
-            GameObject l = Instantiate(levelAreas[index], levelAreasParent);
-            float width = l.GetComponent<Area>().width;
+            GameObject area = Instantiate(levelAreas[index], levelAreasParent);
+            float width = area.GetComponent<Area>().width;
             // Just beyond the right screen edge, so a new area spawns out of view.
             float offScreenRightPos = heliTrans.position.x + offScreenRight;
 
@@ -250,17 +250,17 @@ namespace Helicopter
             {
                 // The chain has fallen behind the edge, so it restarts there rather than spawning
                 // the area in view.
-                l.transform.position = new Vector3(offScreenRightPos, 0);
+                area.transform.position = new Vector3(offScreenRightPos, 0);
                 nextAreaPos = offScreenRightPos + width;
             }
             else
             {
                 // Otherwise the new area abuts the previous one.
-                l.transform.position = new Vector3(nextAreaPos, 0);
+                area.transform.position = new Vector3(nextAreaPos, 0);
                 nextAreaPos += width;
             }
 
-            levelAreasBuffer[levelAreasBufferIndex] = l;
+            levelAreasBuffer[levelAreasBufferIndex] = area;
             // Pre-increment, then wrap: with size 3 the index runs 0, 1, 2, 0, so a slot is reused
             // three loads later.
             levelAreasBufferIndex = ++levelAreasBufferIndex % levelAreasBufferSize;

@@ -137,13 +137,13 @@ namespace MatchRotation {
                     int additionalPixels = ((int)(modelRelation * height) - width) / 2 * 2;
                     Texture2D replacement = new Texture2D(width + additionalPixels, height);
 
-                    int total = additionalPixels / 2;
+                    int stripPixels = additionalPixels / 2;
                     // One strip of fill pixels, reused for both sides.
-                    Color[] filled = Utils.ColoredArray(fillColor, total * height);
+                    Color[] filled = Utils.ColoredArray(fillColor, stripPixels * height);
 
-                    replacement.SetPixels(0, 0, total, height, filled);
-                    replacement.SetPixels(total, 0, actualTex.width, actualTex.height, colors);
-                    replacement.SetPixels(actualTex.width + total, 0, total, height, filled);
+                    replacement.SetPixels(0, 0, stripPixels, height, filled);
+                    replacement.SetPixels(stripPixels, 0, actualTex.width, actualTex.height, colors);
+                    replacement.SetPixels(actualTex.width + stripPixels, 0, stripPixels, height, filled);
 
                     replacement.Apply();
                     Destroy(actualTex);
@@ -158,12 +158,12 @@ namespace MatchRotation {
                     int additionalPixels = ((int)(width / modelRelation) - height) / 2 * 2;
                     Texture2D replacement = new Texture2D(width, height + additionalPixels);
 
-                    int total = additionalPixels / 2;
-                    Color[] filled = Utils.ColoredArray(fillColor, total * width);
+                    int stripPixels = additionalPixels / 2;
+                    Color[] filled = Utils.ColoredArray(fillColor, stripPixels * width);
 
-                    replacement.SetPixels(0, 0, width, total, filled);
-                    replacement.SetPixels(0, total, actualTex.width, actualTex.height, colors);
-                    replacement.SetPixels(0, actualTex.height + total, width, total, filled);
+                    replacement.SetPixels(0, 0, width, stripPixels, filled);
+                    replacement.SetPixels(0, stripPixels, actualTex.width, actualTex.height, colors);
+                    replacement.SetPixels(0, actualTex.height + stripPixels, width, stripPixels, filled);
 
                     replacement.Apply();
                     Destroy(actualTex);
@@ -290,8 +290,8 @@ namespace MatchRotation {
         IEnumerator rotateSingleAnimation(int index)
         {
             Transform single = divisions[index].transform;
-            Quaternion rot1 = single.rotation;
-            Quaternion rot2 = Quaternion.Euler(0, 0, answers[index] * 90);
+            Quaternion rotStart = single.rotation;
+            Quaternion rotEnd = Quaternion.Euler(0, 0, answers[index] * 90);
             // Read at the tap, so only the tap that solves the puzzle finishes it, not an earlier
             // turn still running.
             bool solved = wrong == 0;
@@ -301,9 +301,9 @@ namespace MatchRotation {
             {
                 yield return null;
                 time += Time.deltaTime;
-                single.rotation = Quaternion.Lerp(rot1, rot2, time / rotationTime);
+                single.rotation = Quaternion.Lerp(rotStart, rotEnd, time / rotationTime);
             }
-            single.rotation = rot2;
+            single.rotation = rotEnd;
 
             // The solved check runs after the turn animation, so the last turn is seen before the
             // next image appears.

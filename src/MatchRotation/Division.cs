@@ -10,17 +10,17 @@ namespace MatchRotation
     public class Division : MonoBehaviour
     {
         int index;
-        Controller parent;
+        Controller controller;
 
-        public void setRefs(Controller parent, int index)
+        public void setRefs(Controller controller, int index)
         {
             this.index = index;
-            this.parent = parent;
+            this.controller = controller;
         }
 
         void OnMouseDown()
         {
-            parent.rotateSingle(index);
+            controller.rotateSingle(index);
         }
     }
 }

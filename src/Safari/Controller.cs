@@ -190,25 +190,25 @@ namespace Safari {
             
             targetScript.direction = new Vector3(fx - x, fy - y, 0).normalized;
 
-            int ansId = 0;
+            int animalId = 0;
             // Example: correctAnswerChance 0.3 forces roughly 30% of spawns to be the requested
             // animal.
             if (UnityEngine.Random.value <= correctAnswerChance)
             {
                 print("Good");
-                ansId = answerId;
+                animalId = answerId;
             }
             else
             {
                 print("Bad");
-                ansId = UnityEngine.Random.Range(0, animals.Length);
+                animalId = UnityEngine.Random.Range(0, animals.Length);
             }
 
             Debug.Log("Correct id: " + answerId);
-            Debug.Log("Choosen id: " + ansId);
+            Debug.Log("Choosen id: " + animalId);
 
-            targetScript.id = ansId;
-            target.GetComponent<SkeletonAnimation>().skeletonDataAsset = animals[ansId].spine;
+            targetScript.id = animalId;
+            target.GetComponent<SkeletonAnimation>().skeletonDataAsset = animals[animalId].spine;
         }
 
         /// <summary>

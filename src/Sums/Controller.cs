@@ -108,26 +108,26 @@ namespace Sums
             
             int length = whaleRope.Length;
 
-            int offset = length /answerRopes.Length;
+            int sumLength = length /answerRopes.Length;
 
             for (int i = 0; i < answerRopes.Length; i++)
             {
-                int x, y;
+                int minResult, maxResult;
                 if (i == answerRopes.Length - 1)
                 {
                     // The last sum receives whatever is left of the whale rope after the earlier
                     // sums.
-                    x = y = (length - pos);
+                    minResult = maxResult = (length - pos);
                 }
                 else
                 {
-                    x = (int)(offset*0.75f);
-                    y = offset;
+                    minResult = (int)(sumLength*0.75f);
+                    maxResult = sumLength;
                 }
 
                 int id = order[i];
 
-                Operation op = Operations.Addition(x, y, 3, 8);
+                Operation op = Operations.Addition(minResult, maxResult, 3, 8);
 
                 answerRopes[id].SetLength(op.z);
 

@@ -83,13 +83,13 @@ namespace Sums
         /// Grows by cloning the last segment as its own child. Shrinks by destroying segments from
         /// the end.
         /// </summary>
-        public void SetLength(int i)
+        public void SetLength(int length)
         {
             Init();
-            if (i >= segments.Count)
+            if (length >= segments.Count)
             {
-                int pos = i - segments.Count;
-                for (int j = 0; j < pos; j++)
+                int missing = length - segments.Count;
+                for (int j = 0; j < missing; j++)
                 {
                     GameObject cl = Instantiate(lastT.gameObject, lastT);
                     lastT = cl.transform;
@@ -101,7 +101,7 @@ namespace Sums
             }
             else
             {
-                while (i != segments.Count)
+                while (length != segments.Count)
                 {
                     int last = segments.Count - 1;
                     Destroy(segments[last]);
@@ -111,10 +111,10 @@ namespace Sums
                 lastT = segments[segments.Count - 1].transform;
             }
 
-            // The collider spans i segments, offset by half so it starts at the root. Example:
-            // colliderSize.x 0.5 and i 6 give size 3 and offset 1.5.
-            box.size = new Vector2(colliderSize.x * i, colliderSize.y);
-            box.offset = new Vector2(0.5f * colliderSize.x * i, 0);
+            // The collider spans length segments, offset by half so it starts at the root. Example:
+            // colliderSize.x 0.5 and length 6 give size 3 and offset 1.5.
+            box.size = new Vector2(colliderSize.x * length, colliderSize.y);
+            box.offset = new Vector2(0.5f * colliderSize.x * length, 0);
         }
 
         public Vector3 GetPosition(int i)
