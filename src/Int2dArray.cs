@@ -366,7 +366,7 @@ public class Int2dArray
     /// </summary>
     public string Stringify()
     {
-        string s = string.Empty;;
+        string s = string.Empty;
 
         string newLine = Environment.NewLine;
 

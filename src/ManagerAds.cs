@@ -270,7 +270,6 @@ public class ManagerAds : MonoBehaviour
 
     private void GetReward()
     {
-        var money = ManagerMoney.getMoney();
         // Reports 100 soft currency for the "rewardedVideo" item from "Store" to Unity Analytics.
         AnalyticsEvent.ItemAcquired(AcquisitionType.Soft, "Store", 100, "rewardedVideo", "idk_dude");
     }

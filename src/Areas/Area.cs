@@ -52,7 +52,7 @@ namespace Areas
         {
             // Ignored once painted or when another colour is selected. -1 means no colour is
             // chosen.
-            if (painted || !(Draw.instance.selectedColor == colorId)) return;
+            if (painted || Draw.instance.selectedColor != colorId) return;
 
             button.SetActive(false);
             text.text = string.Empty;

@@ -32,7 +32,7 @@ namespace BattleshipsWorld
             var playareaSize = playarea.bounds.size;
             // Each cell is an equal share of the play area. For example, a 10 by 8 area with size
             // (10, 8) gives 1 by 1 cells.
-            var cellSize = (Vector2)new Vector2(playareaSize.x / size.x, playareaSize.y / size.y);
+            var cellSize = new Vector2(playareaSize.x / size.x, playareaSize.y / size.y);
 
             var cellScale = new Vector3(0.7209539f, 0.6755539f);
 

@@ -57,8 +57,7 @@ namespace BattleshipsWorld
             }
 
             // Seleccionar si es válido
-            var r = panel.ClickEntry(index);
-            if (r)
+            if (panel.ClickEntry(index))
             {
                 Select();
             }

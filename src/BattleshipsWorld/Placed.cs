@@ -18,7 +18,6 @@ namespace BattleshipsWorld
 
         public void SetPos(Vector3 pos)
         {
-            var bounds = sprite.bounds.extents;
             // Shifts 0.35 right and 0.35 down per extra cell. A 3x2 piece moves (0.7, -0.35) from
             // pos.
             transform.position = pos + new Vector3((piece.size.x - 1.0f) * 0.35f, (piece.size.y - 1.0f) * -0.35f);

@@ -128,7 +128,7 @@ namespace Bricks
                 p2.pos = hand.transform.position;
                 p2.pos.x *= 1.42f;
                 // The tutorial hand traces from its start out to x × 1.42 and back.
-                hand.HoldAndTrace(new Hand.Pair[3] { p1, p2, p1 }, 28 * 15, 0f);
+                hand.HoldAndTrace(new Hand.Pair[] { p1, p2, p1 }, 28 * 15, 0f);
             }
             won = false;
         }
@@ -164,7 +164,6 @@ namespace Bricks
             for (int i = 0; i < selectLevelButtons.Length; i++)
             {
                 ActionOnClickUI aocui = selectLevelButtons[i];
-                int index = i;
 
                 if (i <= progress)
                 {

@@ -153,7 +153,6 @@ namespace Maze
             for (int i = 0; i < selectLevelButtons.Length; i++)
             {
                 ActionOnClickUI button = selectLevelButtons[i];
-                int index = i;
                 
                 if (i <= mySaveProgress)
                 {
@@ -239,8 +238,7 @@ namespace Maze
             // Snaps the player to the cell between moves so that drift never builds up.
             if(!playerMoving)
             {
-                Vector3 pos = new Vector3(playerX - maze.width / 2, playerY - maze.height / 2 + 0.5f, 0f);
-                player.position = pos;
+                player.position = new Vector3(playerX - maze.width / 2, playerY - maze.height / 2 + 0.5f, 0f);
             }
         }
 

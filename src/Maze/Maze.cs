@@ -66,8 +66,7 @@ namespace Maze
         public static Maze Load(TextAsset ta)
         {
             Debug.Log("Maze: Loading level..." + ta.name);
-            Maze maze = JsonUtility.FromJson<Maze>(ta.text);
-            return maze;
+            return JsonUtility.FromJson<Maze>(ta.text);
         }
 
         public static Maze Load(string filename)

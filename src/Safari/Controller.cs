@@ -104,8 +104,8 @@ namespace Safari {
             ended = false;
             // Shuffling changes what each animal index means, so it must happen before
             // ChooseNewAnswer.
-            Utils.ShuffleArray<Image>(completedTargetImages);
-            Utils.ShuffleArray<SafariAnimal>(animals);
+            Utils.ShuffleArray(completedTargetImages);
+            Utils.ShuffleArray(animals);
 
             completedTargets = 0;
 
@@ -138,9 +138,8 @@ namespace Safari {
                 // while the frame jumps to the pointer.
                 mousePos = prevMousePos = cam.ScreenToWorldPoint(Input.mousePosition);
 
-                float z = objectiveTransform.position.z;
                 Vector3 pos = mousePos;
-                pos.z = z;
+                pos.z = objectiveTransform.position.z;
 
                 objectiveTransform.position = pos;
 
@@ -266,7 +265,6 @@ namespace Safari {
                         Utils.ActionRoutine(1f, delegate ()
                         {
                             End(true);
-                            return;
                         }));
                     ended = true;
                 }

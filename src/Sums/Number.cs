@@ -20,7 +20,7 @@ namespace Sums {
             if (text == null)
                 text = GetComponentInChildren<Text>();
 
-            text.text = value + string.Empty;
+            text.text = value.ToString();
         }
 
         public void ButtonCallback()
