@@ -118,7 +118,7 @@ namespace Bricks
 
         public void _Start2()
         {
-            engineSource = ManagerSound.PlaySound(gupEngine, true, 1, 1, priority: 2);
+            engineSource = ManagerSound.PlaySound(gupEngine, true, 1, (int)SoundType.Narration, priority: 2);
             GenerateLevel();
             UpdateLives();
             if (hand != null && hand.isActiveAndEnabled)

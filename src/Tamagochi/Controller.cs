@@ -241,7 +241,7 @@ namespace Tamagochi
 					StartCoroutine(Routines.Do(0.1f, () => { ManagerSound.PlayNarration(earNarration); }));
 					// Each looping sound is paused or resumed by UpdateStep as the tool touches
 					// the target, and stopped in EndStep.
-					otoscopeSource = ManagerSound.PlaySound(otoscopeSound, true, 1, 2, 2);
+					otoscopeSource = ManagerSound.PlaySound(otoscopeSound, true, 1, (int)SoundType.Effect, 2);
 
 
 
@@ -263,7 +263,7 @@ namespace Tamagochi
 					iconHeartFill.fillAmount = 1;
 
 					ManagerSound.PlayNarration(heartNarration);
-					heartbeatSource = ManagerSound.PlaySound(heartbeatSound, true, 1, 2, 2);
+					heartbeatSource = ManagerSound.PlaySound(heartbeatSound, true, 1, (int)SoundType.Effect, 2);
 
 					//Hand
 					hand.HoldAndTravel(handHeart.position, Camera.main.WorldToScreenPoint(targetHeart.transform.position), 2);
@@ -278,7 +278,7 @@ namespace Tamagochi
 					iconTermometerFill.fillAmount = 1;
 
 					ManagerSound.PlayNarration(termometerNarration);
-					termometerSource = ManagerSound.PlaySound(termometerSound, true, 1, 2, 2);
+					termometerSource = ManagerSound.PlaySound(termometerSound, true, 1, (int)SoundType.Effect, 2);
 
 					//Hand
 					hand.HoldAndTravel(handTermometer.position, Camera.main.WorldToScreenPoint(targetTermometer.transform.position), 2);
@@ -294,7 +294,7 @@ namespace Tamagochi
 					SetPsAlpha(0);
 
 					ManagerSound.PlayNarration(raysNarration);
-					raysSource = ManagerSound.PlaySound(raysSound, true, 1, 2, 2);
+					raysSource = ManagerSound.PlaySound(raysSound, true, 1, (int)SoundType.Effect, 2);
 
 					//Hand
 					hand.HoldAndTravel(handRays.position, Camera.main.WorldToScreenPoint(targetRays.transform.position), 2);
@@ -309,7 +309,7 @@ namespace Tamagochi
 					iconHandsFill.fillAmount = 1;
 
 					ManagerSound.PlayNarration(handsNarration);
-					cosquillasSource = ManagerSound.PlaySound(cosquillasSound, true, 1, 2, 2);
+					cosquillasSource = ManagerSound.PlaySound(cosquillasSound, true, 1, (int)SoundType.Effect, 2);
 					// Paused right away, so tickling is heard only while the target is held.
 					cosquillasSource.Pause(true);
 
